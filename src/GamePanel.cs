@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class GamePanel : MonoBehaviour
+{
+    [SerializeField] GameObject ATCPanel;
+    [SerializeField] GameObject MatchingBG;
+    
+    public void OnEnable()
+    {
+        // Level 7 shows the matching background and every other level hides it. The ATC panel is
+        // hidden in both cases.
+        if (StaticInstance<LevelManager>.Instance != null && StaticInstance<LevelManager>.Instance._CurrentLevel != 7)
+        {
+            ATCPanel.SetActive(false);
+            MatchingBG.SetActive(false);
+        }
+        else if (StaticInstance<LevelManager>.Instance != null && StaticInstance<LevelManager>.Instance._CurrentLevel == 7)
+        {
+            MatchingBG.SetActive(true);
+            ATCPanel.SetActive(false);
+        }
+        else if (StaticInstance<LevelManager>.Instance != null)
+        {
+            MatchingBG.SetActive(false);
+        }
+    }
+}

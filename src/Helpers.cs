@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public static class Helpers
+{
+    /// <summary>
+    /// Destroy is deferred to frame end, so iterating children while destroying them is fine.
+    /// </summary>
+    public static void DestroyChidren(this Transform t)
+    {
+        foreach (Transform child in t)
+        {
+            GameObject.Destroy(child.gameObject);
+        }
+    }
+}

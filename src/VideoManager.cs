@@ -1,0 +1,65 @@
+using UnityEngine;
+
+public class VideoManager : Singleton<VideoManager>
+{
+    [SerializeField] GameObject fullVidPlayer; //Prefab of the player to show on fullscreen Vids
+    [SerializeField] GameObject errorVidPlayer; //Prefab of the player to show on error Vids
+    [SerializeField] GameObject loadScreen; //Screen shown while a fullscreen video is loading
+    public string VideoRootUrl = "https://videos.example/Videos/";
+    FullscreenVideoPlayer.VideoType currFullVideoType = FullscreenVideoPlayer.VideoType.none;
+    public void Start(){
+        // Videos are read from the streaming assets folder, replacing the inspector value.
+        VideoRootUrl = Application.streamingAssetsPath + "/";
+    }
+
+    // INTRO/OUTRO VIDEOS ---------------------------------------------------------
+    public void LoadFullscreenVideo(int intType)
+    {
+        // The load screen stays up until PlayFullscreenVideo reports the video loaded.
+        loadScreen.SetActive(true);
+        fullVidPlayer.SetActive(true);
+        currFullVideoType = (FullscreenVideoPlayer.VideoType)intType;
+        StartCoroutine(fullVidPlayer.GetComponentInParent<FullscreenVideoPlayer>().PlayVideo((FullscreenVideoPlayer.VideoType)intType));
+        
+    }
+
+    public void PlayFullscreenVideo(int loaded)
+    {
+        if(loaded == 1) loadScreen.SetActive(false); // do not play the video until it has fully loaded
+    }
+
+    public void EndFullscreenVideo(int intType)
+    {
+        loadScreen.SetActive(false);
+        // Type 0 means the load failed, so video type 1 is requested again and the state is left
+        // unchanged.
+        if(intType == 0)
+        {
+            // Video failed to load
+            LoadFullscreenVideo(1); // attempt to reload video
+            return;
+        }
+        fullVidPlayer.SetActive(false);
+        currFullVideoType = FullscreenVideoPlayer.VideoType.none;
+        // Returns to Paused if the game was paused before the video, otherwise resumes play.
+        if ( GameManager.Instance.PrevState == GameState.Paused) {
+			GameManager.Instance.ChangeState(GameState.Paused);
+			return;
+		}
+        GameManager.Instance.ChangeState(GameState.Playing);
+    }
+
+    public void PlayErrorVideo(int intType)
+    {
+        // Gameplay is frozen while the error video plays.
+        GameManager.Instance.ChangeState(GameState.Freeze);
+        errorVidPlayer.SetActive(true);
+        StartCoroutine(errorVidPlayer.GetComponent<ErrorVideoPlayer>().PlayVideo((ErrorVideoPlayer.VideoType)intType));
+    }
+
+    public void EndErrorVideo(int intType)
+    {
+        errorVidPlayer.SetActive(false);
+        GameManager.Instance.ChangeState(GameState.Playing);
+    }
+}
