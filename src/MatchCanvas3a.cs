@@ -1,5 +1,4 @@
 using UnityEngine;
-using MatchGame;
 
 public class MatchCanvas3a : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using IntEvents;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -17,7 +16,7 @@ public class SaveManager : Singleton<SaveManager>
     private void Start()
     {
         filePath = Application.persistentDataPath + "/SaveData.txt";
-        debug = StaticInstance<Debugging>.Instance.buildType != Debugging.Build.Build;
+        debug = StaticInstance<Debugging>.Instance.buildType != BuildType.Build;
         print("DEBUG: " + debug);
         // Existence of the save file alone decides between loading it and building a fresh record.
         bInit = File.Exists(filePath);

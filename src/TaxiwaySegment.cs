@@ -18,6 +18,8 @@ public enum Taxiway
     Juliet7,
     RwyJuliet25,
     Juliet25,
+    A_Entrance,
+    A1_Exit,
 }
 /// <summary>
 /// The ordered points of one taxiway and the taxiways it connects to.

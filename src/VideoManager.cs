@@ -2,6 +2,23 @@ using UnityEngine;
 
 public class VideoManager : Singleton<VideoManager>
 {
+    /// <summary>
+    /// The error videos by the number PlayErrorVideo and the end channel pass. Misscheckpoint and
+    /// Insidepattern share ErrorVideoPlayer.VideoType's numbers for MissCheckpoint and InsidePattern.
+    /// </summary>
+    public enum VideoType
+    {
+        Redzone,
+        Misscheckpoint,
+        Insidepattern,
+        JetOnRunway,
+        AircraftOnRunway,
+        OnRedZone,
+        BirdOnRunway,
+        Offshoulder,
+        BoardingCheckpoint
+    }
+
     [SerializeField] GameObject fullVidPlayer; //Prefab of the player to show on fullscreen Vids
     [SerializeField] GameObject errorVidPlayer; //Prefab of the player to show on error Vids
     [SerializeField] GameObject loadScreen; //Screen shown while a fullscreen video is loading

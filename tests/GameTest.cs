@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the game as the host does, with its save folder in a fresh temporary folder,
+/// and ends it as the player does.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "flight-tests-" + Guid.NewGuid().ToString("N"));
+    protected MainScene Main;
+
+    protected GameTest()
+    {
+        Application.persistentDataPath = DataPath;
+        Start();
+    }
+
+    protected void Start()
+    {
+        Main = MainScene.Load();
+        Engine.Step();
+    }
+
+    protected void Restart()
+    {
+        Engine.Quit();
+        Start();
+    }
+
+    protected string Shown()
+    {
+        var output = new StringWriter();
+        Program.Show(Main.Canvas.transform, output, 0);
+        return output.ToString();
+    }
+
+    public void Dispose()
+    {
+        Assert.Empty(Engine.Exceptions);
+        Engine.Quit();
+        Directory.Delete(DataPath, true);
+    }
+}
