@@ -74,10 +74,11 @@ public static class Kit
         return button;
     }
 
-    public static Slider Slider(Transform parent, string name, float max, UnityAction<float> onChange = null)
+    public static Slider Slider(Transform parent, string name, float max, float value, UnityAction<float> onChange = null)
     {
         var slider = Ui(name, parent).AddComponent<Slider>();
         slider.maxValue = max;
+        Set(slider, ("m_Value", value));
         if (onChange != null) slider.onValueChanged.AddListener(onChange);
         return slider;
     }

@@ -277,12 +277,13 @@ public class MainScene
         Button(pauseScreen.transform, "SettingsButton", manager.btnSettingsClick, "Settings");
         Button(pauseScreen.transform, "MenuButton", null, "Menu");
         Button(settings.transform, "BackButton", manager.btnBackClick, "Back");
-        Slider Volume(string name) => Slider(settings.transform, name, 1, _ => manager.sliderMove());
+        Slider Volume(string name, float value) => Slider(settings.transform, name, 1, value, _ => manager.sliderMove());
         var testing = Ui("TestingToggle", settings.transform).AddComponent<Toggle>();
         Set(manager, ("chkTesting", testing), ("pauseScreen", pauseScreen), ("settingsScreen", settings),
-            ("sldMasterVol", Volume("MasterVolume")), ("sldMusicVol", Volume("MusicVolume")), ("sldPlaneVol", Volume("PlaneVolume")),
-            ("sldEffectsVol", Volume("EffectsVolume")), ("sldATCVol", Volume("ATCVolume")), ("sldVideoVol", Volume("VideoVolume")),
-            ("sldSens", Slider(settings.transform, "Sensitivity", 2)));
+            ("sldMasterVol", Volume("MasterVolume", 1)), ("sldMusicVol", Volume("MusicVolume", 0.5f)),
+            ("sldPlaneVol", Volume("PlaneVolume", 0.5f)), ("sldEffectsVol", Volume("EffectsVolume", 0.8f)),
+            ("sldATCVol", Volume("ATCVolume", 1)), ("sldVideoVol", Volume("VideoVolume", 1)),
+            ("sldSens", Slider(settings.transform, "Sensitivity", 2, 0.65f)));
         return panel;
     }
 

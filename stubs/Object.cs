@@ -181,12 +181,13 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
+            // The object called on is always searched; its children only while active, unless asked.
             var list = new List<T>();
             void Walk(GameObject g)
             {
-                if (!includeInactive && !g.activeInHierarchy && !g.isPrefab) return;
                 list.AddRange(g.GetComponents<T>());
-                foreach (var child in g.tf.children.ToList()) Walk(child.go);
+                foreach (var child in g.tf.children.ToList())
+                    if (includeInactive || child.go.activeSelf) Walk(child.go);
             }
             Walk(this);
             return list.ToArray();

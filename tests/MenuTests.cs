@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests : GameTest
+{
+    [Fact]
+    public void LevelMenuShowsTheSaveAndSendsTheGlobalLevelNumber()
+    {
+        Assert.Contains("LevelA [locked]", Shown());
+        Main.SaveManager.SaveLevel(4, 2, 1500);
+        Program.Run(Main, "click Level2Tab");
+        string shown = Shown();
+        Assert.Contains("Title: \"Level 2A\"", shown);
+        Assert.Contains("LevelA [button]", shown);
+        Assert.Contains("Score: \"1500\"", shown);
+        Assert.Contains("Star2 (GoldStar)", shown);
+        Assert.Contains("Star3 (GreyStar)", shown);
+        Assert.Contains("LevelB [locked]", shown);
+
+        Levels.Define(4);
+        Program.Run(Main, "click LevelA");
+        Assert.Equal(4, Main.LevelManager._CurrentLevel);
+        Assert.NotEqual(GameState.Menu, Main.GameManager.State);
+    }
+
+    [Fact]
+    public void KonamiCodePrintsOnlyWhenTypedInOrder()
+    {
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        foreach (var key in "up up down down left right left right b a".Split(' ')) Program.Run(Main, "key " + key);
+        string typedInOrder = output.ToString();
+        foreach (var key in "up up down x down left right left right b a".Split(' ')) Program.Run(Main, "key " + key);
+        Console.SetOut(console);
+        Assert.Contains("KONAMI", typedInOrder);
+        Assert.Equal(typedInOrder, output.ToString());
+    }
+
+    [Fact]
+    public void SoundVolumesFollowTheMasterMuteOutsidePlayAndAtcCallsPlayInTurn()
+    {
+        var audio = Main.AudioManager;
+        Assert.True(audio.plane.mute);
+        audio.masterVol = 0.5f;
+        audio.SetSoundLevel();
+        Assert.Equal(0.25f, audio.music.volume, 3);
+        Assert.Equal(0.4f, audio.effects.volume, 3);
+
+        var first = new AudioClip("first", 0.5f);
+        var second = new AudioClip("second", 0.5f);
+        audio.PlaySound(AudioType.ATC, first);
+        audio.PlaySound(AudioType.ATC, second);
+        Engine.Step();
+        Assert.Same(first, audio.atc.clip);
+        Engine.Wait(0.3f);
+        Assert.Same(first, audio.atc.clip);
+        Engine.Wait(0.3f);
+        Assert.Same(second, audio.atc.clip);
+        Assert.True(audio.atc.isPlaying);
+    }
+}
