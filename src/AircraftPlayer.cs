@@ -719,7 +719,7 @@ public class AircraftPlayer : MonoBehaviour
                 {
                     nextCheckpointId++;
                     WP.ValidHit(AircraftId);
-                    if (blnAircraftSelected)
+                    if (blnAircraftSelected && RunwayObjectManager.Instance != null)
                     {
                         // nextCheckpointId has just been incremented, so the id of the checkpoint
                         // hit is nextCheckpointId - 1.

@@ -37,6 +37,12 @@ public class Waypoint_Ring : MonoBehaviour
     bool CurrentlyAnimating;
     private SphereCollider cmpCollider;   //collider for the runway
 
+    void Awake()
+    {
+        pointsCanvas = LevelManager.Instance.PointsCanvas;
+        WaypointLoadedChannel?.Invoke(gameObject);
+    }
+
     void OnEnable()
     {
         // Pass history is cleared each time the ring is enabled.

@@ -41,8 +41,9 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
-        Assert.Empty(Engine.Exceptions);
+        string exceptions = string.Join("\n", Engine.Exceptions);
         Engine.Quit();
         Directory.Delete(DataPath, true);
+        if (exceptions != "") Assert.Fail(exceptions);
     }
 }
