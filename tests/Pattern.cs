@@ -50,14 +50,14 @@ public static class Pattern
     }
 
     public static Waypoint_Ring Ring(MainScene main, string name, Vector3 position, int id, double minHeading, double maxHeading,
-        bool descend = false, bool land = false, Transform parent = null)
+        bool descend = false, bool land = false, Transform parent = null, float radius = 3, int runway = 0)
     {
         var go = Node(name, parent);
         go.tag = "Checkpoint";
         go.transform.position = position;
-        Add<SphereCollider>(go, ("isTrigger", true), ("radius", 3f));
+        Add<SphereCollider>(go, ("isTrigger", true), ("radius", radius));
         go.AddComponent<MeshRenderer>();
-        return Add<Waypoint_Ring>(go, ("id", id), ("minHeading", minHeading), ("maxHeading", maxHeading), ("chkptDescend", descend),
+        return Add<Waypoint_Ring>(go, ("id", id), ("runway", runway), ("minHeading", minHeading), ("maxHeading", maxHeading), ("chkptDescend", descend),
             ("chkptLand", land), ("valid", true), ("rotationSpeed", 360f), ("Points", main.PointsPopup),
             ("aircraftHitWaypointChannel", main.Channels.WaypointHit), ("WaypointLoadedChannel", main.Channels.WaypointLoaded));
     }
