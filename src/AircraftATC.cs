@@ -132,7 +132,7 @@ public class AircraftATC : MonoBehaviour
 
     void Awake()
     {
-        acPlayer.CurrentStatus = AircraftStatus.Waiting;
+        acPlayer.CurrentStatus = AircraftStatus.WaitingToDepart;
 
         aircraftModel = transform.Find("AircraftModel").gameObject;
         aircraftSelectedObj = transform.Find("Selected").gameObject;

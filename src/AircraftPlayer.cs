@@ -1123,7 +1123,7 @@ public class AircraftPlayer : MonoBehaviour
         }
 
         // Relights this aircraft's runway checkpoints from the next expected one onward.
-        if (LevelManager.Instance._CurrentLevel >= 4 && LevelManager.Instance._CurrentLevel != 7)
+        if (LevelManager.Instance._CurrentLevel >= 4 && LevelManager.Instance._CurrentLevel != 7 && RunwayObjectManager.Instance != null)
         {
             ActivateMyWaypoints();
         }

@@ -597,9 +597,14 @@ public class LevelManager : Singleton<LevelManager>
             StaticInstance<Level2cManager>.Instance.SetWind();
             StaticInstance<CameraControl>.Instance.canMoveCam = true;
         }
-        else if(_CurrentLevel==8 || _CurrentLevel ==9)
+        else if(_CurrentLevel==8)
         {
             StaticInstance<Level2cManager>.Instance.SetWind();
+            StaticInstance<CameraControl>.Instance.canMoveCam = true;
+        }
+        else if(_CurrentLevel ==9)
+        {
+            StaticInstance<Level3aManager>.Instance.SetWind();
             StaticInstance<CameraControl>.Instance.canMoveCam = true;
         }
         // Level-specific setup for runway objects and wind must run before the aircraft is

@@ -196,7 +196,8 @@ public class TaxiwayManager : MonoBehaviour
     {
         if(selAcft != null)
         {
-            selAcft.BeginTaxi(path);
+            // Sent by name, so an ATC aircraft's AircraftATC beside its AircraftPlayer gets the route too.
+            selAcft.SendMessage("BeginTaxi", path);
             path.Clear();
         }
     }

@@ -176,10 +176,11 @@ namespace UnityEngine
             touching.UnionWith(now);
         }
 
+        /// <summary>Trigger messages reach disabled scripts too, as the engine sends them.</summary>
         static void Notify((Collider a, Collider b) pair, string message)
         {
-            foreach (var m in pair.a.gameObject.GetComponents<MonoBehaviour>()) if (m.isActiveAndEnabled) Engine.Send(m, message, pair.b);
-            foreach (var m in pair.b.gameObject.GetComponents<MonoBehaviour>()) if (m.isActiveAndEnabled) Engine.Send(m, message, pair.a);
+            foreach (var m in pair.a.gameObject.GetComponents<MonoBehaviour>()) Engine.Send(m, message, pair.b);
+            foreach (var m in pair.b.gameObject.GetComponents<MonoBehaviour>()) Engine.Send(m, message, pair.a);
         }
 
         internal static void Reset() => touching.Clear();
