@@ -170,6 +170,7 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
+            Engine.InitSerializedFields(c);
             components.Add(c);
             if (c is Behaviour b) Engine.Register(b);
             if (activeInHierarchy && !Engine.Suspended && c is MonoBehaviour m) Engine.SendAwakeAndEnable(m);

@@ -93,6 +93,7 @@ public class LevelFlowTests : GameTest
         Levels.Define(2);
         Assert.True(Levels.Play(Main, 2));
         Engine.Step();
+        Assert.Null(GameObject.Find("MatchingBG"));
         Assert.False(Main.AudioManager.plane.mute);
         Program.Click("PauseButton");
         Assert.Equal(GameState.Paused, Main.GameManager.State);
