@@ -739,11 +739,11 @@ public class MatchGame : MonoBehaviour
         Answer9 = currAnswer[8];
         Answer10 = currAnswer[9];
 
-        // Every word keeps its letters before its None padding, so the index of the first None is
-        // the word length.
-        for(int i = 0; i < currAnswer.Count; i++)
+        // Every word keeps its letters before its None padding, so the index of the first None, or
+        // the end of a ten-letter word, is the word length.
+        for(int i = 0; i <= currAnswer.Count; i++)
         {
-            if(currAnswer[i] == Alphabet.None)
+            if(i == currAnswer.Count || currAnswer[i] == Alphabet.None)
             {
                 MoveAnswerBoxes(i);
                 break;

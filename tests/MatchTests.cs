@@ -38,6 +38,14 @@ public class MatchTests : GameTest
             Assert.NotNull(GameObject.Find("NextPanel"));
             if (word >= 3) Assert.InRange(game.bonusPoints, 4000, word == 3 ? 4800 : 5000);
             Assert.Equal(score + 1000 + heldBonus, Main.LevelManager.CurrentScore);
+            var tenLetters = game.lstWords.FirstOrDefault(w => !w.Contains(MatchGame.Alphabet.None));
+            if (word == 4 && tenLetters != null)
+            {
+                var shorter = game.lstWords.Where(w => w.Contains(MatchGame.Alphabet.None)).Take(2).ToList();
+                game.lstWords.Clear();
+                game.lstWords.Add(tenLetters);
+                game.lstWords.AddRange(shorter);
+            }
             Program.Click("Next");
         }
         Assert.Equal(GameState.LevelCompleted, Main.GameManager.State);
