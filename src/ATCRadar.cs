@@ -84,7 +84,7 @@ public class ATCRadar : MonoBehaviour
                     altitude.text = ((int)(aircraftATC.transform.position.y * 35.714)).ToString() + "ft";
                 }
             }
-            else
+            else if (aircraftComputer != null)
             {
                 // Update heading
                 heading.text = ((int)aircraftComputer.currentHeading).ToString() + "°";

@@ -38,6 +38,11 @@ public class Level2cManager : Singleton<Level2cManager>
 		correctRunway = 1;
         tcasPlaying = false;
         windLines.SetActive(false);
+        // Each background aircraft pops one index, so every spawn point is used once.
+        for (int i = 0; i < spawnPointList.spawnPoints.Count; i++)
+        {
+            spawnPointIdx.Push(i);
+        }
 	}
 
     public void SetWind()

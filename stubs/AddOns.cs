@@ -40,12 +40,23 @@ public class SplineTrailRenderer : MonoBehaviour
     public float maxLength = 500f;
     public float height = 0.05f;
 
-    public void Clear() => spline.points.Clear();
+    Vector3? last;
+
+    /// <summary>Empties the trail; the next one starts where the transform is now.</summary>
+    public void Clear()
+    {
+        spline.points.Clear();
+        last = transform.position;
+    }
 
     void LateUpdate()
     {
-        var points = spline.points;
-        if (points.Count == 0 || Vector3.Distance(points[points.Count - 1], transform.position) > 0.01f)
-            points.Add(transform.position);
+        Vector3 position = transform.position;
+        if (last.HasValue && Vector3.Distance(last.Value, position) > 0.01f)
+        {
+            if (spline.points.Count == 0) spline.points.Add(last.Value);
+            spline.points.Add(position);
+        }
+        last = position;
     }
 }

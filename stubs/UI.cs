@@ -15,7 +15,11 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        internal abstract UnityEventBase Copy();
+        internal abstract UnityEventBase Copy(Func<Object, Object> remap);
+
+        /// <summary>A call on an object inside a copied hierarchy is pointed at that object's copy.</summary>
+        internal static T Remap<T>(T call, Func<Object, Object> remap) where T : Delegate =>
+            call.Target is Object target && remap(target) != target ? (T)Delegate.CreateDelegate(typeof(T), remap(target), call.Method) : call;
     }
 
     public class UnityEvent : UnityEventBase
@@ -24,10 +28,10 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => calls.Add(call);
         public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void Invoke() { foreach (var c in calls.ToList()) c(); }
-        internal override UnityEventBase Copy()
+        internal override UnityEventBase Copy(Func<Object, Object> remap)
         {
             var copy = (UnityEvent)Activator.CreateInstance(GetType());
-            copy.calls.AddRange(calls);
+            copy.calls.AddRange(calls.Select(c => Remap(c, remap)));
             return copy;
         }
     }
@@ -38,10 +42,10 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
         public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (var c in calls.ToList()) c(arg0); }
-        internal override UnityEventBase Copy()
+        internal override UnityEventBase Copy(Func<Object, Object> remap)
         {
             var copy = (UnityEvent<T0>)Activator.CreateInstance(GetType());
-            copy.calls.AddRange(calls);
+            copy.calls.AddRange(calls.Select(c => Remap(c, remap)));
             return copy;
         }
     }

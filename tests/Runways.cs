@@ -84,6 +84,13 @@ public class Runways
         return aircraft;
     }
 
+    static GameObject BackgroundSpawn(GameObject parent, Vector3 at)
+    {
+        var spawn = Node("BackgroundSpawn", parent.transform);
+        spawn.transform.position = at;
+        return spawn;
+    }
+
     /// <summary>Level 2C's and 3B's wind: the sock, the wind lines and the runway buttons.</summary>
     public Level2cManager WindAndRunwayButtons(MainScene main)
     {
@@ -94,7 +101,8 @@ public class Runways
             ("windSock", Node("WindSock", wind.transform)), ("sock", Node("Sock", wind.transform).AddComponent<Cloth>()),
             ("windDirText", Text(buttons.transform, "WindText")), ("windArrows", Node("WindArrows", wind.transform)),
             ("windLines", Node("WindLines", wind.transform)), ("RunwayButtons", buttons),
-            ("tcasSource", tcas), ("runwayActivated", Asset<IntEventChannel>("RunwayPicked")));
+            ("tcasSource", tcas), ("runwayActivated", Asset<IntEventChannel>("RunwayPicked")), ("spawnPointList", Add<SpawnPointList>(wind,
+            ("spawnPoints", new List<GameObject> { BackgroundSpawn(wind, new Vector3(0, 0, 100)), BackgroundSpawn(wind, new Vector3(2, 0, 100)) }))));
         Button(buttons.transform, "Runway9Button", Wind.Runway9Activate);
         Button(buttons.transform, "Runway18Button", Wind.Runway18Activate);
         Button(buttons.transform, "Runway27Button", Wind.Runway27Activate);
