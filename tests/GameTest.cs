@@ -32,6 +32,9 @@ public abstract class GameTest : IDisposable
         Start();
     }
 
+    protected static void Near(Vector3 expected, Vector3 actual) =>
+        Assert.True((expected - actual).magnitude < 1e-3f, $"Expected {expected}, was {actual}");
+
     protected string Shown()
     {
         var output = new StringWriter();
