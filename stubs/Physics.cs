@@ -143,13 +143,10 @@ namespace UnityEngine
             return found;
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
-            Colliders(layerMask).Where(c => c.Overlaps(Probe(position, radius))).ToArray();
-
-        static Collider Probe(Vector3 position, float radius)
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
             var probe = new ProbeCollider { at = position, r = radius };
-            return probe;
+            return Colliders(layerMask).Where(c => c.Overlaps(probe)).ToArray();
         }
 
         class ProbeCollider : Collider

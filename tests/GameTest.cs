@@ -35,6 +35,17 @@ public abstract class GameTest : IDisposable
     protected static void Near(Vector3 expected, Vector3 actual) =>
         Assert.True((expected - actual).magnitude < 1e-3f, $"Expected {expected}, was {actual}");
 
+    /// <summary>What the game prints while the action runs.</summary>
+    protected static string Printed(Action action)
+    {
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return output.ToString();
+    }
+
     protected string Shown()
     {
         var output = new StringWriter();

@@ -69,12 +69,11 @@ public class LevelFlowTests : GameTest
         Main.LevelManager._CurrentLevel = 9;
         Program.Click("NextButton");
         Assert.NotNull(GameObject.Find("GameOverScreen"));
-        var output = new StringWriter();
-        var console = System.Console.Out;
-        System.Console.SetOut(output);
-        for (int link = 1; link <= 3; link++) Program.Click("Link" + link);
-        System.Console.SetOut(console);
-        Assert.Equal(3, output.ToString().Split("OpenURL https://").Length - 1);
+        string opened = Printed(() =>
+        {
+            for (int link = 1; link <= 3; link++) Program.Click("Link" + link);
+        });
+        Assert.Equal(3, opened.Split("OpenURL https://").Length - 1);
     }
 
     void Complete(int landed, int waypoints, int score)

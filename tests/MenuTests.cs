@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -28,15 +27,16 @@ public class MenuTests : GameTest
     [Fact]
     public void KonamiCodePrintsOnlyWhenTypedInOrder()
     {
-        var output = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(output);
-        foreach (var key in "up up down down left right left right b a".Split(' ')) Program.Run(Main, "key " + key);
-        string typedInOrder = output.ToString();
-        foreach (var key in "up up down x down left right left right b a".Split(' ')) Program.Run(Main, "key " + key);
-        Console.SetOut(console);
+        string typedInOrder = Printed(() =>
+        {
+            foreach (var key in "up up down down left right left right b a".Split(' ')) Program.Run(Main, "key " + key);
+        });
+        string typedWrong = Printed(() =>
+        {
+            foreach (var key in "up up down x down left right left right b a".Split(' ')) Program.Run(Main, "key " + key);
+        });
         Assert.Contains("KONAMI", typedInOrder);
-        Assert.Equal(typedInOrder, output.ToString());
+        Assert.Equal("", typedWrong);
     }
 
     [Fact]

@@ -152,9 +152,9 @@ public class RunwayTests : GameTest
         Assert.Equal(new[] { "A1", "A2", "A3", "P1", "P2", "P3", "P4", "T1", "T2" }, first.taxiRoute.Select(p => p.name));
         Program.Click("TaxiGoButton");
         Assert.True(Engine.StepUntil(() => GameObject.Find("TaxiGoButton") != null, 30));
-        Assert.True(Vector3.Distance(first.transform.position, runways.Points["P3"].transform.position) < 0.1f);
+        Assert.True(Vector3.Distance(first.transform.position, runways.Taxi.Points["P3"].transform.position) < 0.1f);
         Engine.Wait(1);
-        Assert.True(Vector3.Distance(first.transform.position, runways.Points["P3"].transform.position) < 0.1f);
+        Assert.True(Vector3.Distance(first.transform.position, runways.Taxi.Points["P3"].transform.position) < 0.1f);
         Program.Click("TaxiGoButton");
         Assert.True(Engine.StepUntil(() => first.CurrentStatus == AircraftStatus.Done, 30));
         Assert.Equal(300 + 1000, Main.LevelManager.CurrentScore);
@@ -166,8 +166,8 @@ public class RunwayTests : GameTest
     {
         BuildRunwayLevel(8, firstPerson: true, extra: () => { runways.WindAndRunwayButtons(Main); runways.TaxiNetwork(Main); });
         var errors = new System.Collections.Generic.List<string>();
-        Kit.Listen(Kit.Node("ErrorWatch"), runways.TaxiError, errors.Add);
-        var taxi = runways.Taxiways;
+        Kit.Listen(Kit.Node("ErrorWatch"), runways.Taxi.Error, errors.Add);
+        var taxi = runways.Taxi.Manager;
         first.transform.position = Runways.Exit;
         Main.Channels.AircraftSelected.Invoke(first.gameObject);
 
@@ -182,7 +182,7 @@ public class RunwayTests : GameTest
 
         taxi.CalculateTaxi();
         Assert.Equal(new[] { "A1", "A2", "Q2", "Q3", "P3", "P4", "T1" }, first.taxiRoute.Select(p => p.name));
-        taxi.acftTarget = runways.Points["Apron"];
+        taxi.acftTarget = runways.Taxi.Points["Apron"];
         taxi.CalculateTaxi();
         Assert.Equal("NO PATH FOUND", errors[^1]);
     }

@@ -111,9 +111,7 @@ public class Runways
         return Wind;
     }
 
-    public TaxiwayManager Taxiways;
-    public readonly Dictionary<string, TaxiPoint> Points = new Dictionary<string, TaxiPoint>();
-    public readonly StringEventChannel TaxiError = Asset<StringEventChannel>("TaxiError");
+    public TaxiNetwork Taxi;
 
     /// <summary>
     /// Level 3B's taxiways from the rollout's end: Alpha north, Quebec joining Alpha partway, Papa
@@ -121,38 +119,22 @@ public class Runways
     /// </summary>
     public TaxiwayManager TaxiNetwork(MainScene main)
     {
-        var root = Node("Taxiways");
-        TaxiPoint Point(string name, Taxiway taxiway, float x, float z, bool cross = false)
-        {
-            var point = Add<TaxiPoint>(Node(name, root.transform), ("waypointID", name), ("taxiway", taxiway), ("runwayCross", cross));
-            point.transform.position = Exit + new Vector3(x, 0, z);
-            return Points[name] = point;
-        }
-        var segments = new List<TaxiwaySegment>();
-        void Segment(Taxiway taxiway, Taxiway[] borders, params TaxiPoint[] points)
-        {
-            segments.Add(Add<TaxiwaySegment>(Node(taxiway.ToString(), root.transform), ("segment", taxiway),
-                ("pathPoints", new List<TaxiPoint>(points)), ("segNeighbors", new List<Taxiway>(borders))));
-            for (int i = 1; i < points.Length; i++) Join(points[i - 1], points[i]);
-        }
-        void Join(TaxiPoint a, TaxiPoint b) { a.neighbors.Add(b); b.neighbors.Add(a); }
-        Segment(Taxiway.Alpha, new[] { Taxiway.Papa, Taxiway.Quebec }, Point("A1", Taxiway.Alpha, 0, 5), Point("A2", Taxiway.Alpha, 0, 20), Point("A3", Taxiway.Alpha, 0, 35));
-        Segment(Taxiway.Quebec, new[] { Taxiway.Alpha, Taxiway.Papa }, Point("Q1", Taxiway.Quebec, 10, 10), Point("Q2", Taxiway.Quebec, 10, 20), Point("Q3", Taxiway.Quebec, 20, 20));
-        Segment(Taxiway.Papa, new[] { Taxiway.Alpha, Taxiway.Quebec, Taxiway.Terminal }, Point("P1", Taxiway.Papa, 10, 35), Point("P2", Taxiway.Papa, 20, 35),
-            Point("P3", Taxiway.Papa, 30, 35, cross: true), Point("P4", Taxiway.Papa, 40, 35, cross: true));
-        Segment(Taxiway.Terminal, new[] { Taxiway.Papa }, Point("T1", Taxiway.Terminal, 50, 45), Point("T2", Taxiway.Terminal, 50, 55));
-        Join(Points["A2"], Points["Q2"]);
-        Join(Points["A3"], Points["P1"]);
-        Join(Points["Q3"], Points["P3"]);
-        Join(Points["P4"], Points["T1"]);
-        Point("Apron", Taxiway.Terminal, -60, 60);
-        var beginTaxi = Asset<IntEventChannel>("BeginTaxi");
-        Taxiways = Add<TaxiwayManager>(root, ("allSegments", segments), ("taxiwayAdded", Asset<IntEventChannel>("TaxiwayAdded")),
-            ("beginTaxiEvent", beginTaxi), ("ErrorText", TaxiError));
-        Listen(root, main.Channels.AircraftSelected, Taxiways.PlaneSelected);
-        Listen(root, beginTaxi, _ => Taxiways.BeginTaxi());
+        var taxi = Taxi = new TaxiNetwork(Exit);
+        taxi.Segment(Taxiway.Alpha, new[] { Taxiway.Papa, Taxiway.Quebec }, taxi.Point("A1", Taxiway.Alpha, 0, 5), taxi.Point("A2", Taxiway.Alpha, 0, 20),
+            taxi.Point("A3", Taxiway.Alpha, 0, 35));
+        taxi.Segment(Taxiway.Quebec, new[] { Taxiway.Alpha, Taxiway.Papa }, taxi.Point("Q1", Taxiway.Quebec, 10, 10), taxi.Point("Q2", Taxiway.Quebec, 10, 20),
+            taxi.Point("Q3", Taxiway.Quebec, 20, 20));
+        taxi.Segment(Taxiway.Papa, new[] { Taxiway.Alpha, Taxiway.Quebec, Taxiway.Terminal }, taxi.Point("P1", Taxiway.Papa, 10, 35),
+            taxi.Point("P2", Taxiway.Papa, 20, 35), taxi.Point("P3", Taxiway.Papa, 30, 35, cross: true), taxi.Point("P4", Taxiway.Papa, 40, 35, cross: true));
+        taxi.Segment(Taxiway.Terminal, new[] { Taxiway.Papa }, taxi.Point("T1", Taxiway.Terminal, 50, 45), taxi.Point("T2", Taxiway.Terminal, 50, 55));
+        taxi.Join("A2", "Q2");
+        taxi.Join("A3", "P1");
+        taxi.Join("Q3", "P3");
+        taxi.Join("P4", "T1");
+        taxi.Point("Apron", Taxiway.Terminal, -60, 60);
+        var manager = taxi.Build(main);
         foreach (var taxiway in new[] { Taxiway.Terminal, Taxiway.Alpha, Taxiway.Papa, Taxiway.Quebec })
-            Add<TaxiButton>(Button(LevelCanvas.transform, "Taxi" + taxiway, () => Taxiways.TaxiwayClicked((int)taxiway)).gameObject, ("taxiway", taxiway));
-        return Taxiways;
+            Add<TaxiButton>(Button(LevelCanvas.transform, "Taxi" + taxiway, () => manager.TaxiwayClicked((int)taxiway)).gameObject, ("taxiway", taxiway));
+        return manager;
     }
 }

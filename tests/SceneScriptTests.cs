@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -273,12 +272,7 @@ public class SceneScriptTests : GameTest
         Built(() => Node("Debug").AddComponent<DEBUGSoundIsPlaying>());
         Main.AudioManager.music.clip = new AudioClip("Theme", 10);
         Main.AudioManager.music.Play();
-        var output = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(output);
-        Program.Run(Main, "key a");
-        Console.SetOut(console);
-        Assert.Contains("Music is playing Theme", output.ToString());
+        Assert.Contains("Music is playing Theme", Printed(() => Program.Run(Main, "key a")));
     }
 
     [Fact]

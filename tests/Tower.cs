@@ -107,40 +107,19 @@ public class Tower
 
     void BuildTaxiways(MainScene main, IntEventChannel taxiwayClicked)
     {
-        var root = Node("Taxiways");
-        var segments = new List<TaxiwaySegment>();
-        var points = new Dictionary<string, TaxiPoint>();
-        void Segment(Taxiway taxiway, Taxiway[] borders, params (string name, float x, float z, bool cross)[] at)
-        {
-            var list = new List<TaxiPoint>();
-            foreach (var (name, x, z, cross) in at)
-            {
-                var point = Add<TaxiPoint>(Node(name, root.transform), ("taxiway", taxiway), ("runwayCross", cross));
-                point.transform.position = new Vector3(x, 0, z);
-                if (list.Count > 0) Join(list[^1], point);
-                list.Add(points[name] = point);
-            }
-            segments.Add(Add<TaxiwaySegment>(Node(taxiway.ToString(), root.transform), ("segment", taxiway),
-                ("pathPoints", list), ("segNeighbors", new List<Taxiway>(borders))));
-        }
-        void Join(TaxiPoint a, TaxiPoint b) { a.neighbors.Add(b); b.neighbors.Add(a); }
-        Segment(Taxiway.A1_Exit, new[] { Taxiway.Alpha }, ("X1", 60, 5, false), ("X2", 60, 15, false));
-        Segment(Taxiway.A_Entrance, new[] { Taxiway.Alpha }, ("E2", 0, 2, false), ("E1", 0, 10, false));
-        Segment(Taxiway.Alpha, new[] { Taxiway.A1_Exit, Taxiway.A_Entrance, Taxiway.Terminal }, ("AL1", 70, 15, false),
-            ("AL2", 80, 15, true), ("AL3", 90, 15, true), ("AL4", 100, 15, false));
-        Segment(Taxiway.Terminal, new[] { Taxiway.Alpha }, ("T1", 100, 25, false), ("T2", 100, 35, false));
-        Join(points["X2"], points["AL1"]);
-        Join(points["E1"], points["AL1"]);
-        Join(points["AL4"], points["T1"]);
-        var added = Asset<IntEventChannel>("TaxiwayAdded");
-        var error = Asset<StringEventChannel>("TaxiError");
-        var beginTaxi = Asset<IntEventChannel>("BeginTaxi");
-        Taxiways = Add<TaxiwayManager>(root, ("allSegments", segments), ("taxiwayAdded", added), ("beginTaxiEvent", beginTaxi), ("ErrorText", error));
-        Listen(root, main.Channels.AircraftSelected, Taxiways.PlaneSelected);
-        Listen(root, beginTaxi, _ => Taxiways.BeginTaxi());
-        Listen(root, taxiwayClicked, Taxiways.TaxiwayClicked);
-        Listen(canvas, added, index => Panel.TaxiwayAdded(index));
-        Listen(canvas, error, message => Panel.ErrorText(message));
+        var taxi = new TaxiNetwork(Vector3.zero);
+        taxi.Segment(Taxiway.A1_Exit, new[] { Taxiway.Alpha }, taxi.Point("X1", Taxiway.A1_Exit, 60, 5), taxi.Point("X2", Taxiway.A1_Exit, 60, 15));
+        taxi.Segment(Taxiway.A_Entrance, new[] { Taxiway.Alpha }, taxi.Point("E2", Taxiway.A_Entrance, 0, 2), taxi.Point("E1", Taxiway.A_Entrance, 0, 10));
+        taxi.Segment(Taxiway.Alpha, new[] { Taxiway.A1_Exit, Taxiway.A_Entrance, Taxiway.Terminal }, taxi.Point("AL1", Taxiway.Alpha, 70, 15),
+            taxi.Point("AL2", Taxiway.Alpha, 80, 15, cross: true), taxi.Point("AL3", Taxiway.Alpha, 90, 15, cross: true), taxi.Point("AL4", Taxiway.Alpha, 100, 15));
+        taxi.Segment(Taxiway.Terminal, new[] { Taxiway.Alpha }, taxi.Point("T1", Taxiway.Terminal, 100, 25), taxi.Point("T2", Taxiway.Terminal, 100, 35));
+        taxi.Join("X2", "AL1");
+        taxi.Join("E1", "AL1");
+        taxi.Join("AL4", "T1");
+        Taxiways = taxi.Build(main);
+        Listen(canvas, taxiwayClicked, Taxiways.TaxiwayClicked);
+        Listen(canvas, taxi.Added, index => Panel.TaxiwayAdded(index));
+        Listen(canvas, taxi.Error, message => Panel.ErrorText(message));
     }
 
     void BuildPanel(MainScene main, IntEventChannel landingRunway, IntEventChannel departureRunway, IntEventChannel taxiwayClicked)
