@@ -112,7 +112,7 @@ public class MainScene
         var minimapView = Ui("MinimapView", Canvas.transform, false);
         var atcPanel = Ui("ATCPanel", Canvas.transform, false);
         var pointsCanvas = Ui("PointsCanvas", Canvas.transform);
-        Add<GamePanel>(stats, ("ATCPanel", atcPanel), ("MatchingBG", Ui("MatchingBG", Canvas.transform, false)));
+        Add<GamePanel>(stats, ("ATCPanel", atcPanel), ("MatchingBG", Ui("MatchingBG", stats.transform, false)));
 
         var levelManagerObject = Node("LevelManager");
         LevelManager = Add<LevelManager>(levelManagerObject,

@@ -742,9 +742,7 @@ public class LevelManager : Singleton<LevelManager>
     public void UpdateScore(int val)
     {
         CurrentScore += val;
-        // Unlike the other score updates, this sends the added amount rather than the running
-        // total.
-        scoreUpdatedChannel.Invoke(val);
+        scoreUpdatedChannel.Invoke(CurrentScore);
     }
 
     public void EnableMainCamera()

@@ -50,10 +50,7 @@ public class LevelOver : MonoBehaviour
 
         print("-------LEVEL OVER OnEnable - Passed: " + LevelManager.Instance.LevelPassed);
 
-        if (!LevelManager.Instance.LevelPassed)
-        {
-            nextButton.interactable = false;
-        }
+        nextButton.interactable = LevelManager.Instance.LevelPassed;
 
         double score = 0.33;
         

@@ -710,6 +710,7 @@ public class MatchGame : MonoBehaviour
         // word from the pool.
         if (Answered == 6)
         {
+            StaticInstance<LevelManager>.Instance.LevelPassed = true;
             StaticInstance<LevelManager>.Instance._LevelCompletedVideo.url = StaticInstance<VideoManager>.Instance.VideoRootUrl + StaticInstance<LevelManager>.Instance._CurrentLevelDef.LevelEndVideoURL + ".mp4";
             StaticInstance<AudioManager>.Instance.PlaySound(AudioType.Effect, StaticInstance<LevelManager>.Instance._audioClip_LevelComplete);
             StaticInstance<GameManager>.Instance.ChangeState(GameState.LevelCompleted);

@@ -144,8 +144,8 @@ public class MenuLevelController : MonoBehaviour
             lvlAScore.text = loadedSave.levels[levelAIdx].score.ToString();
             // A completed sublevel always gets at least one gold star.
             lvlAStar1.sprite = goldStar;
-            if (loadedSave.levels[levelAIdx].stars >= 2) lvlAStar2.sprite = goldStar;
-            if (loadedSave.levels[levelAIdx].stars == 3) lvlAStar3.sprite = goldStar;
+            lvlAStar2.sprite = loadedSave.levels[levelAIdx].stars >= 2 ? goldStar : greyStar;
+            lvlAStar3.sprite = loadedSave.levels[levelAIdx].stars == 3 ? goldStar : greyStar;
             lvlA.interactable = true;
 
             if (loadedSave.levels[levelBIdx] != null && loadedSave.levels[levelBIdx].completed) // level B is not null and is started
@@ -153,8 +153,8 @@ public class MenuLevelController : MonoBehaviour
                 lvlBScore.text = loadedSave.levels[levelBIdx].score.ToString();
                 // change star colours
                 lvlBStar1.sprite = goldStar;
-                if (loadedSave.levels[levelBIdx].stars >= 2) lvlBStar2.sprite = goldStar;
-                if (loadedSave.levels[levelBIdx].stars == 3) lvlBStar3.sprite = goldStar;
+                lvlBStar2.sprite = loadedSave.levels[levelBIdx].stars >= 2 ? goldStar : greyStar;
+                lvlBStar3.sprite = loadedSave.levels[levelBIdx].stars == 3 ? goldStar : greyStar;
                 lvlB.interactable = true;
 
                 // Also rejects index 0, which only ever names an A slot.
@@ -165,8 +165,8 @@ public class MenuLevelController : MonoBehaviour
                         lvlCScore.text = loadedSave.levels[levelCIdx].score.ToString();
                         // change star colours
                         lvlCStar1.sprite = goldStar;
-                        if (loadedSave.levels[levelCIdx].stars >= 2) lvlCStar2.sprite = goldStar;
-                        if (loadedSave.levels[levelCIdx].stars == 3) lvlCStar3.sprite = goldStar;
+                        lvlCStar2.sprite = loadedSave.levels[levelCIdx].stars >= 2 ? goldStar : greyStar;
+                        lvlCStar3.sprite = loadedSave.levels[levelCIdx].stars == 3 ? goldStar : greyStar;
                         lvlC.interactable = true;
                     }
                     else

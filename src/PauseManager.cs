@@ -20,6 +20,7 @@ public class PauseManager : MonoBehaviour
         settingsScreen.SetActive(false);
 
         sldMasterVol.value = StaticInstance<AudioManager>.Instance.masterVol;
+        sldMusicVol.value = StaticInstance<AudioManager>.Instance.musicVol;
         sldPlaneVol.value = StaticInstance<AudioManager>.Instance.planeVol;
         sldEffectsVol.value = StaticInstance<AudioManager>.Instance.effectsVol;
         sldATCVol.value = StaticInstance<AudioManager>.Instance.atcVol;
@@ -53,6 +54,7 @@ public class PauseManager : MonoBehaviour
     {
 
         StaticInstance<AudioManager>.Instance.masterVol = sldMasterVol.value;
+        StaticInstance<AudioManager>.Instance.musicVol = sldMusicVol.value;
         StaticInstance<AudioManager>.Instance.planeVol = sldPlaneVol.value;
         StaticInstance<AudioManager>.Instance.effectsVol = sldEffectsVol.value;
         StaticInstance<AudioManager>.Instance.atcVol = sldATCVol.value;

@@ -158,7 +158,7 @@ namespace UnityEngine
             internal override Vector3 Extents => new Vector3(r, r, r);
         }
 
-        /// <summary>After each fixed step: OnTriggerEnter for each new overlap, OnTriggerExit for each ended one.</summary>
+        /// <summary>After each fixed step: OnTriggerEnter for each new overlap, OnTriggerExit for each ended one between live colliders.</summary>
         internal static void SimulateTriggers()
         {
             var live = Colliders(~0).ToList();
@@ -168,7 +168,8 @@ namespace UnityEngine
                     if ((live[i].isTrigger || live[j].isTrigger) && live[i].gameObject != live[j].gameObject && live[i].Overlaps(live[j]))
                         now.Add((live[i], live[j]));
             foreach (var pair in now.Where(p => !touching.Contains(p)).ToList()) Notify(pair, "OnTriggerEnter");
-            foreach (var pair in touching.Where(p => !now.Contains(p)).ToList()) Notify(pair, "OnTriggerExit");
+            // A collider disabled or deactivated inside a trigger gets no exit, as in the engine.
+            foreach (var pair in touching.Where(p => !now.Contains(p) && p.Item1.Live && p.Item2.Live).ToList()) Notify(pair, "OnTriggerExit");
             touching.Clear();
             touching.UnionWith(now);
         }

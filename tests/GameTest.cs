@@ -32,6 +32,16 @@ public abstract class GameTest : IDisposable
         Start();
     }
 
+    /// <summary>Starts again with these levels in the save file, as the player's earlier runs left it.</summary>
+    protected void RestartWithSaved(params LevelData[] levels)
+    {
+        string saveFile = Path.Combine(DataPath, "SaveData.txt");
+        var save = JsonUtility.FromJson<SaveFile>(File.ReadAllText(saveFile));
+        foreach (var level in levels) save.levels[level.id - 1] = level;
+        File.WriteAllText(saveFile, JsonUtility.ToJson(save));
+        Restart();
+    }
+
     protected static void Near(Vector3 expected, Vector3 actual) =>
         Assert.True((expected - actual).magnitude < 1e-3f, $"Expected {expected}, was {actual}");
 

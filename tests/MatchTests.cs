@@ -38,6 +38,7 @@ public class MatchTests : GameTest
             Assert.NotNull(GameObject.Find("NextPanel"));
             if (word >= 3) Assert.InRange(game.bonusPoints, 4000, word == 3 ? 4800 : 5000);
             Assert.Equal(score + 1000 + heldBonus, Main.LevelManager.CurrentScore);
+            if (word <= 2) Assert.True(Engine.StepUntil(() => GameObject.Find("ScoreText").GetComponent<TMP_Text>().text == word * 1000 + "", 10));
             var tenLetters = game.lstWords.FirstOrDefault(w => !w.Contains(MatchGame.Alphabet.None));
             if (word == 4 && tenLetters != null)
             {
@@ -49,6 +50,11 @@ public class MatchTests : GameTest
             Program.Click("Next");
         }
         Assert.Equal(GameState.LevelCompleted, Main.GameManager.State);
+        string shown = Shown();
+        Assert.Contains("Badge3 (BadgeScoring)", shown);
+        Assert.Contains("NextButton [button]", shown);
+        Assert.DoesNotContain("MatchingBG", shown);
+        Assert.Equal((true, 3), (Main.SaveManager.saveFile.levels[6].completed, Main.SaveManager.saveFile.levels[6].stars));
     }
 
     [Fact]
@@ -100,6 +106,8 @@ public class MatchTests : GameTest
 
         Match.Drag(Screen(piece.gameObject), Screen(right) + new Vector3(3, 0, 0));
         Assert.Equal(right.transform.position, piece.transform.position);
+        Engine.Step();
+        Assert.Equal(new Color(0, 1, 0, 0.1f).ToString(), right.transform.Find("MatchBG").GetComponent<MeshRenderer>().material.color.ToString());
         Assert.False(other.GetComponent<Collider>().enabled);
         Assert.Equal(Vector3.zero, piece.transform.Find("Label").localPosition);
     }

@@ -8,14 +8,15 @@ public class MenuTests : GameTest
     public void LevelMenuShowsTheSaveAndSendsTheGlobalLevelNumber()
     {
         Assert.Contains("LevelA [locked]", Shown());
-        Main.SaveManager.SaveLevel(4, 2, 1500);
+        RestartWithSaved(new LevelData { id = 1, stars = 3, score = 2000, completed = true },
+            new LevelData { id = 4, stars = 2, score = 1500, completed = true });
+        Assert.Contains("Star3 (GoldStar)", Shown());
         Program.Run(Main, "click Level2Tab");
         string shown = Shown();
         Assert.Contains("Title: \"Level 2A\"", shown);
         Assert.Contains("LevelA [button]", shown);
         Assert.Contains("Score: \"1500\"", shown);
-        Assert.Contains("Star2 (GoldStar)", shown);
-        Assert.Contains("Star3 (GreyStar)", shown);
+        Assert.Contains("Star2 (GoldStar)\n      Star3 (GreyStar)", shown);
         Assert.Contains("LevelB [locked]", shown);
 
         Levels.Define(4);

@@ -62,6 +62,37 @@ public class PatternTests : GameTest
     }
 
     [Fact]
+    public void ALevelEndedWithAnAircraftResetFailsWithNextLocked_PassedOnRetryItIsSavedAndNextPlaysTheNextLevel()
+    {
+        BuildTrafficPattern(1, () => Trigger("Boundary", "FlightPattern", new Vector3(80, 20, -30), new Vector3(4, 10, 4)));
+        Levels.Define(2);
+        Takeoff(first);
+        FlyTo(first, new Vector3(80, 20, -30));
+        Assert.Equal(AircraftStatus.Waiting, first.CurrentStatus);
+        Assert.True(Engine.StepUntil(() => GameObject.Find("TakeoffButton") != null, 10));
+        FlyPattern(second);
+        Engine.Step();
+        string shown = Shown();
+        Assert.Contains("Badge1 (BadgeDefault)", shown);
+        Assert.Contains("NextButton [locked]", shown);
+        Assert.False(Main.SaveManager.saveFile.levels[0].completed);
+
+        Program.Click("RetryButton");
+        Assert.True(Engine.StepUntil(() => Main.GameManager.State == GameState.Playing, 30));
+        FlyPattern(first);
+        FlyPattern(second);
+        Engine.Step();
+        shown = Shown();
+        int score = Main.LevelManager.CurrentScore;
+        Assert.Contains("Badge3 (BadgeScoring)", shown);
+        Assert.Contains($"TotalScore: \"{score}\"", shown);
+        Assert.Equal((3, score), (Main.SaveManager.saveFile.levels[0].stars, Main.SaveManager.saveFile.levels[0].score));
+        Program.Click("NextButton");
+        Assert.True(Engine.StepUntil(() => Main.GameManager.State == GameState.Playing, 30));
+        Assert.Equal("Level 2", GameObject.Find("LevelText").GetComponent<TMP_Text>().text);
+    }
+
+    [Fact]
     public void LevelOneBQuizBoxesFreezePlayAndScoreByTries()
     {
         Levels.Define(2, definition => { definition.PlayInFirstPerson = true; definition.ShowQuiz = true; }, () =>
@@ -85,6 +116,7 @@ public class PatternTests : GameTest
             Program.Click("Answer" + (answer + 1));
             Assert.Equal(GameState.Playing, Main.GameManager.State);
             Assert.Equal(before + points, Main.LevelManager.CurrentScore);
+            Assert.Equal((before + points).ToString(), GameObject.Find("ScoreText").GetComponent<TMP_Text>().text);
         }
         var answered = GameObject.Find("QuizBox0");
         answered.SetActive(false);

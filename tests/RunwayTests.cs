@@ -7,13 +7,13 @@ public class RunwayTests : GameTest
     Runways runways;
     AircraftPlayer first, second;
 
-    void BuildRunwayLevel(int level, bool firstPerson = false, System.Action extra = null)
+    void BuildRunwayLevel(int level, bool firstPerson = false, System.Action extra = null, int aircraft = 2)
     {
         Levels.Define(level, definition => { definition.PlayInFirstPerson = firstPerson; definition.LandedGoal = 2; definition.WaypointGoal = 3; }, () =>
         {
             runways = new Runways(Main);
             first = runways.Aircraft(Main, "Aircraft1", 1);
-            second = runways.Aircraft(Main, "Aircraft2", 2);
+            if (aircraft > 1) second = runways.Aircraft(Main, "Aircraft2", 2);
             extra?.Invoke();
         });
         Assert.True(Levels.Play(Main, level));
@@ -138,9 +138,9 @@ public class RunwayTests : GameTest
     }
 
     [Fact]
-    public void AfterALevelThreeBLandingTheAircraftTaxisItsClickedRouteToTheTerminal()
+    public void AfterALevelThreeBLandingTheAircraftTaxisItsClickedRouteToTheTerminal_ThenNextEndsTheGame()
     {
-        BuildRunwayLevel(8, firstPerson: true, extra: () => { runways.WindAndRunwayButtons(Main); runways.TaxiNetwork(Main); });
+        BuildRunwayLevel(8, firstPerson: true, extra: () => { runways.WindAndRunwayButtons(Main); runways.TaxiNetwork(Main); }, aircraft: 1);
         Program.Click("TakeoffButton");
         Assert.True(Engine.StepUntil(() => first.CurrentStatus == AircraftStatus.Taxiing, 90));
         Assert.True(Vector3.Distance(first.transform.position, Runways.Exit) < 0.5f);
@@ -158,7 +158,14 @@ public class RunwayTests : GameTest
         Program.Click("TaxiGoButton");
         Assert.True(Engine.StepUntil(() => first.CurrentStatus == AircraftStatus.Done, 30));
         Assert.Equal(300 + 1000, Main.LevelManager.CurrentScore);
-        Assert.DoesNotContain(first, Main.LevelManager.flyingAircraft);
+        Engine.Step();
+        Program.Click("NextButton");
+        Assert.NotNull(GameObject.Find("GameOverScreen"));
+        string opened = Printed(() =>
+        {
+            for (int link = 1; link <= 3; link++) Program.Click("Link" + link);
+        });
+        Assert.Equal(3, opened.Split("OpenURL https://").Length - 1);
     }
 
     [Fact]
