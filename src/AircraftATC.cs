@@ -189,7 +189,7 @@ public class AircraftATC : MonoBehaviour
         }
 
         //haven't taken off
-        if (acPlayer.CurrentStatus == AircraftStatus.Waiting ||
+        if (acPlayer.CurrentStatus == AircraftStatus.Waiting || acPlayer.CurrentStatus == AircraftStatus.WaitingToDepart ||
             GameManager.Instance.PauseStates.Contains(GameManager.Instance.State) ||
             GameManager.Instance.State == GameState.FreezePlanesOnly)
         {

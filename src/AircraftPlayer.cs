@@ -244,9 +244,9 @@ public class AircraftPlayer : MonoBehaviour
             this.gameObject.SetActive(false);
         }
 
-        // Waiting aircraft, paused states and level 7 skip all movement, including the trail
-        // steering and speed update below.
-        if (CurrentStatus == AircraftStatus.Waiting || GameManager.Instance.PauseStates.Contains(GameManager.Instance.State) || LevelManager.Instance._CurrentLevel == 7)
+        // Waiting and parked aircraft, paused states and level 7 skip all movement, including the
+        // trail steering and speed update below.
+        if (CurrentStatus == AircraftStatus.Waiting || CurrentStatus == AircraftStatus.WaitingToDepart || GameManager.Instance.PauseStates.Contains(GameManager.Instance.State) || LevelManager.Instance._CurrentLevel == 7)
         {
             //In the waiting spot
             return;
