@@ -30,6 +30,13 @@ public class Channels
     public readonly IntEventChannel QuizAnswered = Asset<IntEventChannel>("QuizAnswered");
     public readonly BoolEventChannel TaxiReady = Asset<BoolEventChannel>("TaxiReady");
     public readonly IntEventChannel Traffic = Asset<IntEventChannel>("Traffic");
+    public readonly IntEventChannel LandingRunway = Asset<IntEventChannel>("LandingRunway");
+    public readonly IntEventChannel DepartureRunway = Asset<IntEventChannel>("DepartureRunway");
+    public readonly IntEventChannel TaxiwayClicked = Asset<IntEventChannel>("TaxiwayClicked");
+    public readonly IntEventChannel TaxiwayAdded = Asset<IntEventChannel>("TaxiwayAdded");
+    public readonly StringEventChannel TaxiError = Asset<StringEventChannel>("TaxiError");
+    public readonly GameObjectEventChannel FinishTaxi = Asset<GameObjectEventChannel>("FinishTaxi");
+    public readonly GameObjectEventChannel CrossRunway = Asset<GameObjectEventChannel>("CrossRunway");
 }
 
 /// <summary>
@@ -110,7 +117,8 @@ public class MainScene
         var taxiGo = Button(Canvas.transform, "TaxiGoButton", null, "Taxi", false);
         var atcView = Ui("AtcView", Canvas.transform, false);
         var minimapView = Ui("MinimapView", Canvas.transform, false);
-        var atcPanel = Ui("ATCPanel", Canvas.transform, false);
+        var atcPanel = BuildATCPanel();
+        Button(stats.transform, "OpenATC", () => atcPanel.SetActive(true), "ATC");
         var pointsCanvas = Ui("PointsCanvas", Canvas.transform);
         Add<GamePanel>(stats, ("ATCPanel", atcPanel), ("MatchingBG", Ui("MatchingBG", stats.transform, false)));
 
@@ -321,6 +329,60 @@ public class MainScene
         Set(errorPlayer, ("vidEndChannel", Channels.ErrorVideoEnd),
             ("vidOutput", Ui("VideoOutput", error.transform)), ("vidFrame", Ui("VideoFrame", error.transform)));
         return (full, error);
+    }
+
+    /// <summary>The ATC overlay: callsigns, tower and ground commands, radio contacts, runways, taxi route and pattern.</summary>
+    GameObject BuildATCPanel()
+    {
+        var panel = Ui("ATCPanel", Canvas.transform, false, 1920, 1080);
+        var atc = panel.AddComponent<ATCPanel>();
+        GameObject Sub(string name) => Ui(name, panel.transform);
+        var callsigns = Sub("Callsigns");
+        var fields = new List<(string, object)> { ("radarView", Ui("RadarView", Canvas.transform, false)), ("landingRunway", Channels.LandingRunway),
+            ("departureRunway", Channels.DepartureRunway), ("TaxiwayClicked", Channels.TaxiwayClicked), ("EnableTaxiButtons", Asset<BoolEventChannel>("EnableTaxiButtons")),
+            ("DisableTaxiButton", Asset<IntEventChannel>("DisableTaxiButton")), ("ResetTaxiButtons", Asset<IntEventChannel>("ResetTaxiButtons")),
+            ("AcceptTaxi", Asset<IntEventChannel>("AcceptTaxi")), ("NoiseAbatement", Asset<IntEventChannel>("NoiseAbatement")), ("EnablePattern", Asset<BoolEventChannel>("EnablePattern")),
+            ("pnlCallsigns", callsigns), ("btnRadar", Button(panel.transform, "Radar", atc.btnRadar_Click, "Radar").gameObject),
+            ("ATCView", Ui("TowerView", Canvas.transform, false)) };
+        for (int i = 1; i <= 5; i++)
+        {
+            int index = i - 1;
+            var button = Button(callsigns.transform, "Callsign" + i, () => atc.btnCallsign_Click(index), "");
+            button.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -390);
+            fields.Add(("btnCallsign" + i, button.gameObject));
+        }
+        var tower = Sub("TowerCommands");
+        GameObject Command(GameObject on, string name, ATCCommand command, bool ground = false) => Button(on.transform, name,
+            () => { if (ground) atc.btnGroundCommand_Click((int)command); else atc.btnTowerCommand_Click((int)command); }, name).gameObject;
+        fields.AddRange(new (string, object)[] { ("pnlTowerCommand", tower), ("btnTCancel", Button(tower.transform, "Cancel", atc.btnCancel_Click).gameObject),
+            ("btnTLand", Command(tower, "Land", ATCCommand.Land)), ("btnTTakeoff", Command(tower, "Takeoff", ATCCommand.Takeoff)),
+            ("btnTRadio", Command(tower, "TowerRadio", ATCCommand.Radio)), ("btnTPattern", Command(tower, "Pattern", ATCCommand.Pattern)),
+            ("btnTContinue", Command(tower, "Continue", ATCCommand.ContinueTaxi)) });
+        Command(tower, "Noise", ATCCommand.Noise);
+        var ground = Sub("GroundCommands");
+        Command(ground, "Taxi", ATCCommand.Taxi, ground: true);
+        Command(ground, "GroundRadio", ATCCommand.Radio, ground: true);
+        Button(ground.transform, "GroundCancel", atc.btnCancel_Click);
+        var radio = Sub("Radio");
+        foreach (ATCRole role in System.Enum.GetValues(typeof(ATCRole))) Button(radio.transform, "Contact" + role, () => atc.btnRadio_Click((int)role));
+        var runway = Sub("RunwayChoice");
+        foreach (int n in new[] { 9, 18, 27, 36 }) Button(runway.transform, "Runway" + n, () => atc.btnRunway_Click(n));
+        var taxi = Sub("TaxiRoute");
+        foreach (var taxiway in new[] { Taxiway.Terminal, Taxiway.Alpha, Taxiway.A_Entrance, Taxiway.A1_Exit })
+            Add<TaxiButton>(Button(taxi.transform, "Taxi" + taxiway, () => Channels.TaxiwayClicked.Invoke((int)taxiway)).gameObject, ("taxiway", taxiway));
+        Button(taxi.transform, "TaxiReset", atc.btnTaxiReset_Click);
+        var pattern = Sub("PatternChoice");
+        Button(pattern.transform, "LeftPattern", () => atc.btnPattern_Click(true));
+        Button(pattern.transform, "RightPattern", () => atc.btnPattern_Click(false));
+        fields.AddRange(new (string, object)[] { ("pnlPattern", pattern), ("pnlGroundCommand", ground), ("pnlRadio", radio), ("pnlRunway", runway),
+            ("pnlTaxi", taxi), ("txtTaxi", Text(taxi.transform, "TaxiText")), ("txtError", Text(panel.transform, "ErrorText")) });
+        Set(atc, fields.ToArray());
+        // Its listeners wake, and so register, when the panel is first opened.
+        Listen(panel, Channels.FinishTaxi, _ => atc.PlaneFinishTaxi());
+        Listen(panel, Channels.CrossRunway, _ => atc.PlaneNeedsCrossRunway());
+        Listen(panel, Channels.TaxiwayAdded, atc.TaxiwayAdded);
+        Listen(panel, Channels.TaxiError, atc.ErrorText);
+        return panel;
     }
 
     void BuildQuizMenu()

@@ -206,6 +206,9 @@ public class AircraftATC : MonoBehaviour
             if (isArrival)
 			{
                 acPlayer.CurrentStatus = AircraftStatus.Flying;
+                // A released arrival is handed to Tower first, as a landing hands it to Ground.
+                expectedCommand = ATCCommand.Radio;
+                expectedRole = ATCRole.Tower;
             }
 			else
 			{

@@ -36,6 +36,8 @@ public class Level3aManager : Singleton<Level3aManager>
 
     public void SetWind() {
         windDirParent.SetActive(true);
+        // Each release rolls the wind anew, so the last accepted pick starts over.
+        prevActivatedRunway = 0;
         // The roll has to come before the wind visuals below, because each branch is keyed off
         // correctRunway.
         correctRunway = ATCRunwayManager.Instance.RollRunway(); // make sure correct runway is set before wind
@@ -121,7 +123,7 @@ public class Level3aManager : Singleton<Level3aManager>
                     SetPatternPointsActive(false);
                 }
                 // prevActivatedRunway is updated only on a correct pick, so picking the same
-                // runway again is ignored. A wrong pick can be retried.
+                // runway again is ignored until the next SetWind. A wrong pick can be retried.
                 prevActivatedRunway = activatedRunway;
             }
         }

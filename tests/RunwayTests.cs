@@ -173,7 +173,7 @@ public class RunwayTests : GameTest
     {
         BuildRunwayLevel(8, firstPerson: true, extra: () => { runways.WindAndRunwayButtons(Main); runways.TaxiNetwork(Main); });
         var errors = new System.Collections.Generic.List<string>();
-        Kit.Listen(Kit.Node("ErrorWatch"), runways.Taxi.Error, errors.Add);
+        Kit.Listen(Kit.Node("ErrorWatch"), Main.Channels.TaxiError, errors.Add);
         var taxi = runways.Taxi.Manager;
         first.transform.position = Runways.Exit;
         Main.Channels.AircraftSelected.Invoke(first.gameObject);

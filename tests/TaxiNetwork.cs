@@ -10,8 +10,6 @@ using static Kit;
 public class TaxiNetwork
 {
     public readonly Dictionary<string, TaxiPoint> Points = new Dictionary<string, TaxiPoint>();
-    public readonly IntEventChannel Added = Asset<IntEventChannel>("TaxiwayAdded");
-    public readonly StringEventChannel Error = Asset<StringEventChannel>("TaxiError");
     public TaxiwayManager Manager;
     readonly GameObject root = Node("Taxiways");
     readonly List<TaxiwaySegment> segments = new List<TaxiwaySegment>();
@@ -43,7 +41,8 @@ public class TaxiNetwork
     public TaxiwayManager Build(MainScene main)
     {
         var beginTaxi = Asset<IntEventChannel>("BeginTaxi");
-        Manager = Add<TaxiwayManager>(root, ("allSegments", segments), ("taxiwayAdded", Added), ("beginTaxiEvent", beginTaxi), ("ErrorText", Error));
+        Manager = Add<TaxiwayManager>(root, ("allSegments", segments), ("taxiwayAdded", main.Channels.TaxiwayAdded),
+            ("beginTaxiEvent", beginTaxi), ("ErrorText", main.Channels.TaxiError));
         Listen(root, main.Channels.AircraftSelected, Manager.PlaneSelected);
         Listen(root, beginTaxi, _ => Manager.BeginTaxi());
         return Manager;

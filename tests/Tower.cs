@@ -4,43 +4,35 @@ using static Kit;
 
 /// <summary>
 /// The ATC level's scene pieces: ATCRunwayManager's four runways with arrival and departure legs,
-/// Level3aManager's wind, the ATC panel with its panels and buttons, the taxiways, a noise station
-/// and aircraft carrying AircraftATC beside their AircraftPlayer.
+/// Level3aManager's wind, the taxiways, a noise station and aircraft carrying AircraftATC beside
+/// their AircraftPlayer. The ATC panel they talk to is the main scene's.
 /// </summary>
 public class Tower
 {
     public ATCRunwayManager Runways;
     public Level3aManager Wind;
-    public ATCPanel Panel;
     public TaxiwayManager Taxiways;
     public NoiseStation Noise;
     public readonly List<AircraftATC> Aircraft = new List<AircraftATC>();
     public readonly IntEventChannel ActivateRunway = Asset<IntEventChannel>("ActivateRunway");
-    public readonly IntEventChannel NoiseAbatement = Asset<IntEventChannel>("NoiseAbatement");
     public readonly Dictionary<string, ATCTrafficPoint> Points = new Dictionary<string, ATCTrafficPoint>();
-    readonly GameObjectEventChannel finishTaxi = Asset<GameObjectEventChannel>("FinishTaxi");
-    readonly GameObjectEventChannel crossRunway = Asset<GameObjectEventChannel>("CrossRunway");
     readonly GameObject canvas = Ui("LevelCanvas", null, true, 0, 0);
 
-    public Tower(MainScene main, int aircraftCount)
+    public Tower(MainScene main, int aircraftCount, Vector3? noiseStation = null)
     {
         BuildRunways();
         var windRoot = Node("Wind");
-        var landingRunway = Asset<IntEventChannel>("LandingRunway");
-        var departureRunway = Asset<IntEventChannel>("DepartureRunway");
         Wind = Add<Level3aManager>(windRoot, ("windDirParent", Node("WindDirection", windRoot.transform, false)),
             ("windSock", Node("WindSock", windRoot.transform)), ("sock", Node("Sock", windRoot.transform).AddComponent<Cloth>()),
             ("windArrows", Node("WindArrows", windRoot.transform)), ("windLines", Node("WindLines", windRoot.transform)),
             ("runwayActivated", Asset<IntEventChannel>("RunwayPicked")));
-        Listen(windRoot, landingRunway, Wind.ArrivalRunwayActivate);
-        Listen(windRoot, departureRunway, Wind.DepartRunwayActivate);
-        var taxiwayClicked = Asset<IntEventChannel>("TaxiwayClicked");
-        BuildTaxiways(main, taxiwayClicked);
-        BuildPanel(main, landingRunway, departureRunway, taxiwayClicked);
+        Listen(windRoot, main.Channels.LandingRunway, Wind.ArrivalRunwayActivate);
+        Listen(windRoot, main.Channels.DepartureRunway, Wind.DepartRunwayActivate);
+        BuildTaxiways(main);
 
         var station = Node("NoiseStation");
         station.tag = "NoiseStation";
-        station.transform.position = new Vector3(-150, 0, -60);
+        station.transform.position = noiseStation ?? new Vector3(-150, 0, -60);
         var holder = Ui("NoiseHolder", canvas.transform);
         Noise = Add<NoiseStation>(station, ("holder", holder), ("noiseLevel", Text(holder.transform, "NoiseLevel")),
             ("backgrd", Image(holder.transform, "NoiseBackground")), ("maxNoise", 100.0), ("offset", 1.0));
@@ -52,7 +44,7 @@ public class Tower
             player.enabled = false;
             var atc = Add<AircraftATC>(player.gameObject, ("acPlayer", player), ("AircraftId", i), ("callsign", "N10" + i),
                 ("aircraftLandedChannel", main.Channels.AircraftLanded), ("aircraftSelected", main.Channels.AircraftSelected),
-                ("aircraftFinishTaxi", finishTaxi), ("aircraftCrossRunway", crossRunway),
+                ("aircraftFinishTaxi", main.Channels.FinishTaxi), ("aircraftCrossRunway", main.Channels.CrossRunway),
                 ("speedText", player.transform.Find("AircraftControlCanvas/SpeedText").GetComponent<TMPro.TextMeshProUGUI>()),
                 ("RadarLabel", main.RadarLabel), ("taxiDestination", new List<Taxiway> { Taxiway.Terminal }));
             Listen(player.gameObject, ActivateRunway, atc.OnRunwayActivated);
@@ -105,7 +97,7 @@ public class Tower
         Runways = Add<ATCRunwayManager>(root, fields.ToArray());
     }
 
-    void BuildTaxiways(MainScene main, IntEventChannel taxiwayClicked)
+    void BuildTaxiways(MainScene main)
     {
         var taxi = new TaxiNetwork(Vector3.zero);
         taxi.Segment(Taxiway.A1_Exit, new[] { Taxiway.Alpha }, taxi.Point("X1", Taxiway.A1_Exit, 60, 5), taxi.Point("X2", Taxiway.A1_Exit, 60, 15));
@@ -117,58 +109,6 @@ public class Tower
         taxi.Join("E1", "AL1");
         taxi.Join("AL4", "T1");
         Taxiways = taxi.Build(main);
-        Listen(canvas, taxiwayClicked, Taxiways.TaxiwayClicked);
-        Listen(canvas, taxi.Added, index => Panel.TaxiwayAdded(index));
-        Listen(canvas, taxi.Error, message => Panel.ErrorText(message));
-    }
-
-    void BuildPanel(MainScene main, IntEventChannel landingRunway, IntEventChannel departureRunway, IntEventChannel taxiwayClicked)
-    {
-        var panel = Ui("ATCPanel", canvas.transform, false, 1920, 1080);
-        Panel = panel.AddComponent<ATCPanel>();
-        Button(canvas.transform, "OpenATC", () => panel.SetActive(true), "ATC");
-        GameObject Sub(string name) => Ui(name, panel.transform);
-        var callsigns = Sub("Callsigns");
-        var fields = new List<(string, object)> { ("radarView", Ui("RadarView", canvas.transform, false)), ("landingRunway", landingRunway),
-            ("departureRunway", departureRunway), ("TaxiwayClicked", taxiwayClicked), ("EnableTaxiButtons", Asset<BoolEventChannel>("EnableTaxiButtons")),
-            ("DisableTaxiButton", Asset<IntEventChannel>("DisableTaxiButton")), ("ResetTaxiButtons", Asset<IntEventChannel>("ResetTaxiButtons")),
-            ("AcceptTaxi", Asset<IntEventChannel>("AcceptTaxi")), ("NoiseAbatement", NoiseAbatement), ("EnablePattern", Asset<BoolEventChannel>("EnablePattern")),
-            ("pnlCallsigns", callsigns), ("btnRadar", Button(panel.transform, "Radar", () => Panel.btnRadar_Click(), "Radar").gameObject),
-            ("ATCView", Ui("TowerView", canvas.transform, false)) };
-        for (int i = 1; i <= 5; i++)
-        {
-            int index = i - 1;
-            var button = Button(callsigns.transform, "Callsign" + i, () => Panel.btnCallsign_Click(index), "");
-            button.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -390);
-            fields.Add(("btnCallsign" + i, button.gameObject));
-        }
-        var tower = Sub("TowerCommands");
-        GameObject Command(GameObject on, string name, ATCCommand command, bool ground = false) => Button(on.transform, name,
-            () => { if (ground) Panel.btnGroundCommand_Click((int)command); else Panel.btnTowerCommand_Click((int)command); }, name).gameObject;
-        fields.AddRange(new (string, object)[] { ("pnlTowerCommand", tower), ("btnTCancel", Button(tower.transform, "Cancel", Panel.btnCancel_Click).gameObject),
-            ("btnTLand", Command(tower, "Land", ATCCommand.Land)), ("btnTTakeoff", Command(tower, "Takeoff", ATCCommand.Takeoff)),
-            ("btnTRadio", Command(tower, "TowerRadio", ATCCommand.Radio)), ("btnTPattern", Command(tower, "Pattern", ATCCommand.Pattern)),
-            ("btnTContinue", Command(tower, "Continue", ATCCommand.ContinueTaxi)) });
-        Command(tower, "Noise", ATCCommand.Noise);
-        var ground = Sub("GroundCommands");
-        Command(ground, "Taxi", ATCCommand.Taxi, ground: true);
-        Command(ground, "GroundRadio", ATCCommand.Radio, ground: true);
-        Button(ground.transform, "GroundCancel", Panel.btnCancel_Click);
-        var radio = Sub("Radio");
-        foreach (ATCRole role in System.Enum.GetValues(typeof(ATCRole))) Button(radio.transform, "Contact" + role, () => Panel.btnRadio_Click((int)role));
-        var runway = Sub("RunwayChoice");
-        foreach (int n in new[] { 9, 18, 27, 36 }) Button(runway.transform, "Runway" + n, () => Panel.btnRunway_Click(n));
-        var taxi = Sub("TaxiRoute");
-        foreach (var taxiway in new[] { Taxiway.Terminal, Taxiway.Alpha, Taxiway.A_Entrance, Taxiway.A1_Exit })
-            Add<TaxiButton>(Button(taxi.transform, "Taxi" + taxiway, () => taxiwayClicked.Invoke((int)taxiway)).gameObject, ("taxiway", taxiway));
-        Button(taxi.transform, "TaxiReset", Panel.btnTaxiReset_Click);
-        var pattern = Sub("PatternChoice");
-        Button(pattern.transform, "LeftPattern", () => Panel.btnPattern_Click(true));
-        Button(pattern.transform, "RightPattern", () => Panel.btnPattern_Click(false));
-        fields.AddRange(new (string, object)[] { ("pnlPattern", pattern), ("pnlGroundCommand", ground), ("pnlRadio", radio), ("pnlRunway", runway),
-            ("pnlTaxi", taxi), ("txtTaxi", Text(taxi.transform, "TaxiText")), ("txtError", Text(panel.transform, "ErrorText")) });
-        Set(Panel, fields.ToArray());
-        Listen(canvas, finishTaxi, _ => Panel.PlaneFinishTaxi());
-        Listen(canvas, crossRunway, _ => Panel.PlaneNeedsCrossRunway());
+        Listen(Taxiways.gameObject, main.Channels.TaxiwayClicked, Taxiways.TaxiwayClicked);
     }
 }
