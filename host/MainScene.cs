@@ -37,6 +37,7 @@ public class Channels
     public readonly StringEventChannel TaxiError = Asset<StringEventChannel>("TaxiError");
     public readonly GameObjectEventChannel FinishTaxi = Asset<GameObjectEventChannel>("FinishTaxi");
     public readonly GameObjectEventChannel CrossRunway = Asset<GameObjectEventChannel>("CrossRunway");
+    public readonly FloatEventChannel ZoomLevel = Asset<FloatEventChannel>("ZoomLevel");
 }
 
 /// <summary>
@@ -119,6 +120,7 @@ public class MainScene
         var minimapView = Ui("MinimapView", Canvas.transform, false);
         var atcPanel = BuildATCPanel();
         Button(stats.transform, "OpenATC", () => atcPanel.SetActive(true), "ATC");
+        Slider(stats.transform, "ZoomSlider", 30, 30, Channels.ZoomLevel.Invoke);
         var pointsCanvas = Ui("PointsCanvas", Canvas.transform);
         Add<GamePanel>(stats, ("ATCPanel", atcPanel), ("MatchingBG", Ui("MatchingBG", stats.transform, false)));
 
@@ -190,7 +192,7 @@ public class MainScene
             var trail = Node("TrailPlayer");
             trail.AddComponent<MeshRenderer>();
             trail.AddComponent<SplineTrailRenderer>();
-            trail.AddComponent<SplineTrailZoomScale>();
+            Listen(trail, Channels.ZoomLevel, trail.AddComponent<SplineTrailZoomScale>().ZoomLevelChanged);
             return trail;
         });
         Resources.Register("TrailPlayer", TrailPlayer);

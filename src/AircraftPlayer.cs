@@ -909,6 +909,8 @@ public class AircraftPlayer : MonoBehaviour
 
             QuizAnswer qa = collider.gameObject.GetComponent<QuizAnswer>();
             quizWaypointChannel.Invoke(qa.index);
+            // An answered box is put away until ResetQuizBoxes shows it again.
+            collider.gameObject.SetActive(false);
         }
 
         if (collider.gameObject.CompareTag("FlightPattern"))

@@ -47,6 +47,8 @@ public class LandingArrow : MonoBehaviour
             {
                 arrow.gameObject.SetActive(true);
             }
+            // A running chase is stopped first, so repeated calls never stack a second one.
+            CancelInvoke("HighlightArrows");
             InvokeRepeating("HighlightArrows", 0.5f, 0.5f);
         }
     }

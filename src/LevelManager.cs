@@ -816,6 +816,9 @@ public class LevelManager : Singleton<LevelManager>
         ResetQuizBoxes();
         _ClearedForTakeoffBtn.SetActive(false);
         StaticInstance<CameraControl>.Instance.canMoveCam = false;
+        // As after a landing, the view moves on to the next waiting aircraft.
+        UpdateView();
+        SetPlaneCamera(false, _Aircrafts.First(a => a.GetComponent<AircraftPlayer>().AircraftId == aircraftId));
     }
 
     /// <summary>

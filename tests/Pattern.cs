@@ -27,7 +27,7 @@ public static class Pattern
         Text(container.transform, "HeadingText");
         var speed = Slider(canvas.transform, "SpeedSlider", 120, 60);
         speed.minValue = 60;
-        var joystick = Node("SteerJoystick", canvas.transform, false);
+        var joystick = Node("SteerJoystick", canvas.transform);
         joystick.AddComponent<Joystick>();
         var aircraft = Add<AircraftPlayer>(plane, ("AircraftId", id), ("aircraftLandedChannel", main.Channels.AircraftLanded),
             ("aircraftLoaded", main.Channels.AircraftLoaded), ("aircraftSelected", main.Channels.AircraftSelected),
@@ -37,6 +37,7 @@ public static class Pattern
             ("btnLandPlane", Ui("LandButton", canvas.transform, false)), ("aircraftWarningObj", Node("Warning", plane.transform, false)),
             ("RadarLabel", main.RadarLabel), ("trailMaterial", new Material { name = "Trail" }));
         Listen(plane, main.Channels.GamePaused, aircraft.AircraftSetPause);
+        Listen(plane, main.Channels.ZoomLevel, aircraft.ZoomLevelChanged);
         return aircraft;
     }
 
@@ -72,12 +73,14 @@ public static class Pattern
     }
 
     /// <summary>
-    /// The player steers with the joystick toward the point, lined up on the line from the given
-    /// start when there is one, until the aircraft is near the point, stops flying or play stops.
+    /// The player steers with the joystick shown on screen toward the point, lined up on the line
+    /// from the given start when there is one, until the aircraft is near the point, stops flying
+    /// or play stops.
     /// </summary>
     public static bool FlyTo(AircraftPlayer aircraft, Vector3 target, Vector3? from = null, float maxSeconds = 30)
     {
         var joystick = aircraft.transform.Find("AircraftControlCanvas/SteerJoystick").GetComponent<Joystick>();
+        Xunit.Assert.True(joystick.gameObject.activeInHierarchy, "The steering stick is not on screen");
         return Engine.StepUntil(() =>
         {
             Vector3 aim = target;

@@ -8,8 +8,12 @@ public class PatternTests : GameTest
 {
     AircraftPlayer first, second;
     Waypoint_Ring ring1, ring2;
+    GameObject[] arrows;
 
-    /// <summary>Level 1A: two aircraft, a departure and an arrival spline, two rings to fly through.</summary>
+    /// <summary>
+    /// Level 1A: two aircraft, a departure and an arrival spline, two rings to fly through, the
+    /// first of them the base checkpoint that starts the runway's three landing arrows.
+    /// </summary>
     void BuildTrafficPattern(int level, System.Action extra = null)
     {
         Levels.Define(level, definition => { definition.PlayInFirstPerson = true; definition.LandedGoal = 2; }, () =>
@@ -20,6 +24,12 @@ public class PatternTests : GameTest
             Spline("Arrival", "AirportArrivalSpline", new Vector3(70, 20, -80), new Vector3(70, 0, -120));
             ring1 = Ring(Main, "checkpoint01", new Vector3(70, 20, -50), 1, 135, 225, descend: true);
             ring2 = Ring(Main, "checkpoint02", new Vector3(70, 20, -80), 2, 135, 225, land: true);
+            var arrowChannel = Kit.Asset<IntEventChannel>("RunwayArrow");
+            Kit.Set(ring1, ("BaseCheckpoint", ring1.gameObject), ("runwayArrowChannel", arrowChannel));
+            var root = Kit.Node("Arrows");
+            arrows = Enumerable.Range(1, 3).Select(i => Kit.Node("Arrow" + i, root.transform)).ToArray();
+            foreach (var arrow in arrows) Kit.Node("Light", arrow.transform).AddComponent<MeshRenderer>();
+            Kit.Listen(root, arrowChannel, Kit.Add<LandingArrow>(root, ("arrTrackArrows", arrows), ("runwayId", 9)).UpdateRunwayArrows);
             extra?.Invoke();
         });
         Assert.True(Levels.Play(Main, level));
@@ -32,12 +42,13 @@ public class PatternTests : GameTest
         Assert.True(Engine.StepUntil(() => aircraft.CurrentStatus == AircraftStatus.Flying));
     }
 
-    void FlyPattern(AircraftPlayer aircraft)
+    void FlyPattern(AircraftPlayer aircraft, System.Action atBase = null)
     {
         Takeoff(aircraft);
         Assert.True(FlyTo(aircraft, new Vector3(70, 20, -20)));
         Assert.True(FlyTo(aircraft, ring1.transform.position, new Vector3(70, 20, -20)));
         Assert.Equal(AircraftStatus.Descending, aircraft.CurrentStatus);
+        atBase?.Invoke();
         Assert.True(FlyTo(aircraft, ring2.transform.position));
         Assert.Equal(AircraftStatus.Landing, aircraft.CurrentStatus);
         Assert.True(Engine.StepUntil(() => aircraft.CurrentStatus == AircraftStatus.Done));
@@ -52,9 +63,21 @@ public class PatternTests : GameTest
         Assert.Equal("1", GameObject.Find("LandedText").GetComponent<TMP_Text>().text);
         Assert.Equal("1", GameObject.Find("RemainingText").GetComponent<TMP_Text>().text);
         Assert.Equal(AircraftStatus.WaitingToDepart, second.CurrentStatus);
+        Near(new Vector3(0, 0, 10), second.transform.position);
         Assert.NotNull(GameObject.Find("TakeoffButton"));
 
-        FlyPattern(second);
+        FlyPattern(second, atBase: () =>
+        {
+            // Past the base checkpoint again, the arrows still light one at a time every 0.5 s.
+            Engine.Wait(0.25f);
+            var lit = new System.Collections.Generic.List<int>();
+            for (int i = 0; i < 4; i++)
+            {
+                Engine.Wait(0.5f);
+                lit.Add(System.Array.FindIndex(arrows, a => a.transform.GetChild(0).GetComponent<Renderer>().material.IsKeywordEnabled("_EMISSION")));
+            }
+            Assert.Equal(new[] { 1, 2, 0 }.Select(step => (lit[0] + step) % 3), lit.Skip(1));
+        });
         Engine.Step();
         Assert.Equal(GameState.LevelCompleted, Main.GameManager.State);
         Assert.Contains("WaypointScore: \"4/2\"", Shown());
@@ -93,7 +116,7 @@ public class PatternTests : GameTest
     }
 
     [Fact]
-    public void LevelOneBQuizBoxesFreezePlayAndScoreByTries()
+    public void LevelOneBQuizBoxesFreezePlayScoreByTriesAndOpenOnceUntilAReset()
     {
         Levels.Define(2, definition => { definition.PlayInFirstPerson = true; definition.ShowQuiz = true; }, () =>
         {
@@ -103,6 +126,7 @@ public class PatternTests : GameTest
             for (int box = 0; box < 3; box++)
                 Kit.Add<QuizAnswer>(Trigger("QuizBox" + box, "Quiz", new Vector3(60 + 20 * box, 20, 0), new Vector3(2, 10, 10), quiz.transform),
                     ("index", 2 - box));
+            Trigger("Boundary", "FlightPattern", new Vector3(30, 20, -30), new Vector3(4, 10, 4));
         });
         Assert.True(Levels.Play(Main, 2));
         Takeoff(first);
@@ -118,10 +142,13 @@ public class PatternTests : GameTest
             Assert.Equal(before + points, Main.LevelManager.CurrentScore);
             Assert.Equal((before + points).ToString(), GameObject.Find("ScoreText").GetComponent<TMP_Text>().text);
         }
-        var answered = GameObject.Find("QuizBox0");
-        answered.SetActive(false);
-        Main.LevelManager.ResetQuizBoxes();
-        Assert.True(answered.activeSelf);
+        int score = Main.LevelManager.CurrentScore;
+        Assert.True(FlyTo(first, new Vector3(60, 20, 0)));
+        Assert.Equal((GameState.Playing, score), (Main.GameManager.State, Main.LevelManager.CurrentScore));
+        Assert.Null(GameObject.Find("QuizBox0"));
+        FlyTo(first, new Vector3(30, 20, -30));
+        Assert.Equal(AircraftStatus.Waiting, first.CurrentStatus);
+        Assert.NotNull(GameObject.Find("QuizBox0"));
     }
 
     [Fact]
@@ -192,6 +219,8 @@ public class PatternTests : GameTest
         IsReset(first);
         Assert.Equal(0, Main.LevelManager.CurrentScore);
         ErrorVideoPlays(takeoffShown: true);
+        Assert.True(second.transform.Find("AircraftModel/PlaneCamera").gameObject.activeSelf);
+        Assert.False(first.transform.Find("AircraftModel/PlaneCamera").gameObject.activeSelf);
 
         Takeoff(second);
         FlyTo(second, new Vector3(60, 20, 20));

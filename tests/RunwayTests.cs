@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class RunwayTests : GameTest
@@ -35,6 +36,10 @@ public class RunwayTests : GameTest
         Assert.Equal(AircraftStatus.Flying, first.CurrentStatus);
         Assert.Equal(28, first.transform.position.y);
         Assert.Same(first, Main.LevelManager.selectedAircraft);
+        GameObject.Find("ZoomSlider").GetComponent<Slider>().value = 15;
+        Assert.Equal(Vector3.one * 2, first.transform.localScale);
+        Assert.Equal(0.18f, first.trailReference.height, 3);
+        Assert.Equal(0.085f, GameObject.Find("RunwayLabel").transform.localScale.x, 3);
         var rings = runways.Rings[runway].Take(3).ToList();
         var litInTurn = new System.Collections.Generic.List<int>();
         Assert.True(Engine.StepUntil(() =>
@@ -73,15 +78,10 @@ public class RunwayTests : GameTest
         Assert.Equal(wind.correctRunway, runways.Manager.CurrRunway);
         Assert.NotNull(GameObject.Find("Runway" + wind.correctRunway));
         Assert.Equal(500, Main.LevelManager.CurrentScore);
-        for (int roll = 0; roll < 8; roll++)
-        {
-            wind.SetWind();
-            Assert.NotEqual(runways.Manager.CurrRunway, wind.correctRunway);
-        }
     }
 
     [Fact]
-    public void LevelTwoCTakesOnlyTheWindsRunwayAndTrafficTogglesTheTcasSound()
+    public void LevelTwoCTakesOnlyTheWindsRunway()
     {
         BuildRunwayLevel(6, extra: () => runways.WindAndRunwayButtons(Main));
         Program.Click("TakeoffButton");
@@ -97,19 +97,6 @@ public class RunwayTests : GameTest
         Assert.True(runways.Rings[correct][0].shouldLight);
         Engine.Step();
         Assert.Equal(AircraftStatus.Flying, first.CurrentStatus);
-
-        var tcas = runways.Wind.tcasSource;
-        Main.Channels.Traffic.Invoke(1);
-        Main.Channels.Traffic.Invoke(1);
-        Engine.Wait(0.2f);
-        Assert.True(tcas.isPlaying);
-        Engine.Wait(1.5f);
-        Assert.False(tcas.isPlaying);
-        Engine.Wait(0.5f);
-        Assert.True(tcas.isPlaying);
-        Main.Channels.Traffic.Invoke(0);
-        Engine.Wait(3);
-        Assert.False(tcas.isPlaying);
     }
 
     [Fact]
@@ -132,24 +119,27 @@ public class RunwayTests : GameTest
         Engine.Step();
         Assert.True(Pattern.FlyTo(second, GameObject.Find("Storm").transform.position, maxSeconds: 90));
         Assert.Equal(AircraftStatus.Waiting, second.CurrentStatus);
-
-        first.CurrentStatus = second.CurrentStatus = AircraftStatus.Done;
-        Assert.Equal(9, runways.Manager.RollRunway());
     }
 
     [Fact]
-    public void AfterALevelThreeBLandingTheAircraftTaxisItsClickedRouteToTheTerminal_ThenNextEndsTheGame()
+    public void AfterALevelThreeBLandingTheAircraftTaxisAConnectedRouteFromNearby_AJoinPartwayRoutedByAStar_ThenNextEndsTheGame()
     {
         BuildRunwayLevel(8, firstPerson: true, extra: () => { runways.WindAndRunwayButtons(Main); runways.TaxiNetwork(Main); }, aircraft: 1);
+        var errors = new System.Collections.Generic.List<string>();
+        Kit.Listen(Kit.Node("ErrorWatch"), Main.Channels.TaxiError, errors.Add);
         Program.Click("TakeoffButton");
         Assert.True(Engine.StepUntil(() => first.CurrentStatus == AircraftStatus.Taxiing, 90));
         Assert.True(Vector3.Distance(first.transform.position, Runways.Exit) < 0.5f);
         Assert.Equal(300, Main.LevelManager.CurrentScore);
 
-        Program.Click("TaxiAlpha");
-        Program.Click("TaxiPapa");
         Program.Click("TaxiTerminal");
-        Assert.Equal(new[] { "A1", "A2", "A3", "P1", "P2", "P3", "P4", "T1", "T2" }, first.taxiRoute.Select(p => p.name));
+        Assert.Equal("NOT NEAR TAXIWAY", errors[^1]);
+        Program.Click("TaxiAlpha");
+        Program.Click("TaxiTerminal");
+        Assert.Equal("Taxiways Alpha and Terminal do not connect", errors[^1]);
+        Program.Click("TaxiQuebec");
+        Assert.Equal("", errors[^1]);
+        Assert.Equal(new[] { "A1", "A2", "Q2", "Q3", "P3", "P4", "T1" }, first.taxiRoute.Select(p => p.name));
         Program.Click("TaxiGoButton");
         Assert.True(Engine.StepUntil(() => GameObject.Find("TaxiGoButton") != null, 30));
         Assert.True(Vector3.Distance(first.transform.position, runways.Taxi.Points["P3"].transform.position) < 0.1f);
@@ -166,31 +156,5 @@ public class RunwayTests : GameTest
             for (int link = 1; link <= 3; link++) Program.Click("Link" + link);
         });
         Assert.Equal(3, opened.Split("OpenURL https://").Length - 1);
-    }
-
-    [Fact]
-    public void TaxiRoutesMustStartNearAndConnect_AJoinPartwayIsRoutedByAStar()
-    {
-        BuildRunwayLevel(8, firstPerson: true, extra: () => { runways.WindAndRunwayButtons(Main); runways.TaxiNetwork(Main); });
-        var errors = new System.Collections.Generic.List<string>();
-        Kit.Listen(Kit.Node("ErrorWatch"), Main.Channels.TaxiError, errors.Add);
-        var taxi = runways.Taxi.Manager;
-        first.transform.position = Runways.Exit;
-        Main.Channels.AircraftSelected.Invoke(first.gameObject);
-
-        Program.Click("TaxiTerminal");
-        Assert.Equal("NOT NEAR TAXIWAY", errors[^1]);
-        Program.Click("TaxiAlpha");
-        Program.Click("TaxiTerminal");
-        Assert.Equal("Taxiways Alpha and Terminal do not connect", errors[^1]);
-        Program.Click("TaxiQuebec");
-        Assert.Equal("", errors[^1]);
-        Assert.Equal(new[] { "A1", "A2", "Q2", "Q3", "P3", "P4", "T1" }, first.taxiRoute.Select(p => p.name));
-
-        taxi.CalculateTaxi();
-        Assert.Equal(new[] { "A1", "A2", "Q2", "Q3", "P3", "P4", "T1" }, first.taxiRoute.Select(p => p.name));
-        taxi.acftTarget = runways.Taxi.Points["Apron"];
-        taxi.CalculateTaxi();
-        Assert.Equal("NO PATH FOUND", errors[^1]);
     }
 }

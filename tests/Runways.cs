@@ -64,6 +64,8 @@ public class Runways
             Arrows[n] = Add<LandingArrow>(arrows, ("arrTrackArrows", new[] { arrow }), ("runwayId", n));
             Listen(arrows, LandingArrowToggle, Arrows[n].ToggleRunwayArrowsById);
         }
+        var label = Add<ScaleBasedOnZoomLevel>(Node("RunwayLabel", root.transform));
+        Listen(label.gameObject, main.Channels.ZoomLevel, label.ZoomLevelChanged);
         var storm = Ui("Storm", root.transform);
         storm.transform.localPosition = new Vector3(0, -100, 0);
         storm.tag = "3bStorm";
@@ -131,7 +133,6 @@ public class Runways
         taxi.Join("A3", "P1");
         taxi.Join("Q3", "P3");
         taxi.Join("P4", "T1");
-        taxi.Point("Apron", Taxiway.Terminal, -60, 60);
         var manager = taxi.Build(main);
         foreach (var taxiway in new[] { Taxiway.Terminal, Taxiway.Alpha, Taxiway.Papa, Taxiway.Quebec })
             Add<TaxiButton>(Button(LevelCanvas.transform, "Taxi" + taxiway, () => manager.TaxiwayClicked((int)taxiway)).gameObject, ("taxiway", taxiway));

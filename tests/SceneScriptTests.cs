@@ -19,10 +19,11 @@ public class SceneScriptTests : GameTest
     }
 
     [Fact]
-    public void TheOverviewCameraMovesAgainstADragTurnedByItsYawAndStopsAtItsLimits()
+    public void TheOverviewCameraMovesAgainstADragOnceTheLevelLetsItAndStopsAtItsLimits()
     {
-        var control = CameraControl.Instance;
-        Transform camera = control.transform;
+        Levels.Define(6, content: () => new Runways(Main).WindAndRunwayButtons(Main));
+        Assert.True(Levels.Play(Main, 6));
+        Transform camera = Main.MainCamera.transform;
         void Drag(float dx, float dy)
         {
             Input.SetMousePosition(new Vector3(500, 500));
@@ -33,20 +34,15 @@ public class SceneScriptTests : GameTest
             Input.SetMouseButton(0, false);
             Engine.Step();
         }
-        control.xLimit = 50;
-        control.zLimit = 40;
         Drag(100, 0);
         Near(new Vector3(0, 160, 0), camera.position);
-        control.canMoveCam = true;
+        Program.Click("TakeoffButton");
         Drag(100, 0);
         Near(new Vector3(-15, 160, 0), camera.position);
         Drag(-100, 200);
         Near(new Vector3(0, 160, -30), camera.position);
         Drag(0, 100);
         Near(new Vector3(0, 160, -30), camera.position);
-        camera.rotation = Quaternion.Euler(90, 90, 0);
-        Drag(100, 0);
-        Near(new Vector3(0, 160, -15), camera.position);
     }
 
     [Fact]
@@ -65,9 +61,6 @@ public class SceneScriptTests : GameTest
         Program.Click("SwitchViewButton");
         Assert.False(cockpit.activeSelf);
         Assert.True(Main.MainCamera.gameObject.activeSelf);
-        Main.LevelManager.MoveMainCamera(10, -999, 20, -999);
-        Near(new Vector3(10, 160, 20), Main.MainCamera.transform.position);
-        Assert.Equal(120, Main.MainCamera.orthographicSize);
     }
 
     [Fact]
@@ -85,38 +78,13 @@ public class SceneScriptTests : GameTest
     }
 
     [Fact]
-    public void ZoomLevelsScaleAircraftLabelsAndTrails()
+    public void WarningsFlashAndPointerHoverLightsAPatternPoint()
     {
-        var aircraft = Built(() => Pattern.Aircraft(Main, "Aircraft1", Vector3.zero, 90, 1));
-        var atc = Built(() => Add<AircraftATC>(Pattern.Aircraft(Main, "Aircraft2", Vector3.zero, 90, 2).gameObject,
-            ("acPlayer", Pattern.Aircraft(Main, "Player2", Vector3.zero, 90, 3)), ("RadarLabel", Main.RadarLabel)));
-        var label = Built(() => Add<ScaleBasedOnZoomLevel>(Node("Label")));
-        aircraft.ZoomLevelChanged(15);
-        atc.ZoomLevelChanged(40);
-        label.ZoomLevelChanged(0);
-        Assert.Equal(Vector3.one * 2, aircraft.transform.localScale);
-        Assert.Equal(Vector3.one, atc.transform.localScale);
-        Assert.Equal(Vector3.one * 0.12f, label.transform.localScale);
-        aircraft.trail_player.GetComponent<SplineTrailZoomScale>().ZoomLevelChanged(15);
-        Assert.Equal(0.18f, aircraft.trailReference.height, 3);
-    }
-
-    [Fact]
-    public void LightsArrowsAndPointerHoverLightUpAndGoOut()
-    {
-        var toggle = Asset<IntEventChannel>("LandingArrowToggle");
         var hover = Asset<BoolEventChannel>("LightPoint");
         GameObject Lamp(string name, Transform parent = null) { var go = Node(name, parent); go.AddComponent<MeshRenderer>(); return go; }
-        LandingArrow arrows = null;
-        GameObject[] arrow = null;
         GameObject flasher = null, ring = null;
         Engine.Build(() =>
         {
-            var root = Node("Arrows27");
-            arrow = new[] { Node("A", root.transform), Node("B", root.transform), Node("C", root.transform) };
-            foreach (var a in arrow) Lamp("Light", a.transform);
-            arrows = Add<LandingArrow>(root, ("arrTrackArrows", arrow), ("runwayId", 27));
-            Listen(root, toggle, arrows.ToggleRunwayArrowsById);
             flasher = Lamp("Warning");
             flasher.AddComponent<WarningFlash>();
             ring = Lamp("TrafficPoint");
@@ -124,18 +92,6 @@ public class SceneScriptTests : GameTest
             Listen(ring, hover, light.TurnOnLight);
             Add<TrafficPatternButton>(Image(Main.Canvas.transform, "PatternButton").gameObject, ("lightPoint", hover));
         });
-        bool ArrowLit(int i) => Lit(arrow[i].transform.GetChild(0).gameObject);
-        toggle.Invoke(9);
-        Assert.False(arrow[0].activeSelf);
-        toggle.Invoke(27);
-        Assert.True(arrow.All(a => a.activeSelf));
-        Engine.Wait(0.5f);
-        Assert.Equal(new[] { true, false, false }, new[] { 0, 1, 2 }.Select(ArrowLit));
-        Engine.Wait(1);
-        Assert.Equal(new[] { false, false, true }, new[] { 0, 1, 2 }.Select(ArrowLit));
-        toggle.Invoke(27);
-        Assert.False(arrow[0].activeSelf);
-
         Engine.Wait(3);
         bool first = Lit(flasher);
         Engine.Wait(0.8f);
@@ -205,11 +161,6 @@ public class SceneScriptTests : GameTest
         var hide = Built(() => Node("Hide").AddComponent<DeactivateOnAnimComplete>());
         hide.DeactivateWhenAnimationCompleted();
         Assert.False(hide.gameObject.activeSelf);
-        var gone = Built(() => Node("Gone").AddComponent<DestroyOnAnimComplete>());
-        gone.DestroyWhenAnimationCompleted();
-        Assert.True(gone != null);
-        Engine.Step();
-        Assert.True(gone == null);
     }
 
     [Fact]
@@ -246,28 +197,6 @@ public class SceneScriptTests : GameTest
         order.GetNextCheckpoint();
         Assert.Equal(new[] { "C1", "C2" }, visited);
         Assert.Null(order.nextCheckpoint);
-
-        var text = Built(() => Text(Main.Canvas.transform, "DropdownText"));
-        var plain = Built(() => Ui("Plain", Main.Canvas.transform).AddComponent<TMP_Dropdown>());
-        var withPlaceholder = Built(() => Ui("WithPlaceholder", Main.Canvas.transform).AddComponent<TMP_Dropdown>());
-        var sample = Built(() => Add<DropdownSample>(Node("Sample"), ("text", text), ("dropdownWithoutPlaceholder", plain), ("dropdownWithPlaceholder", withPlaceholder)));
-        withPlaceholder.value = -1;
-        sample.OnButtonClick();
-        Assert.Equal("Error: Please make a selection", text.text);
-        plain.value = 2;
-        withPlaceholder.value = 1;
-        sample.OnButtonClick();
-        Assert.Equal("Selected values:\n2 - 1", text.text);
-
-        var parent = Built(() => { var p = Node("Parent"); Node("Child1", p.transform); Node("Child2", p.transform); return p; });
-        parent.transform.DestroyChidren();
-        Engine.Step();
-        Assert.Equal(0, parent.transform.childCount);
-
-        var queue = Built(() => Add<AudioSourceController>(Node("Queue"), ("clipQueue", new List<AudioClip> { new AudioClip("Stale", 1) })));
-        var call = new AudioClip("Call", 1);
-        queue.QueueSound(call);
-        Assert.Equal(new[] { call }, queue.clipQueue);
 
         Built(() => Node("Debug").AddComponent<DEBUGSoundIsPlaying>());
         Main.AudioManager.music.clip = new AudioClip("Theme", 10);

@@ -49,6 +49,7 @@ public class Tower
                 ("RadarLabel", main.RadarLabel), ("taxiDestination", new List<Taxiway> { Taxiway.Terminal }));
             Listen(player.gameObject, ActivateRunway, atc.OnRunwayActivated);
             Listen(player.gameObject, main.Channels.GamePaused, atc.AircraftSetPause);
+            Listen(player.gameObject, main.Channels.ZoomLevel, atc.ZoomLevelChanged);
             Aircraft.Add(atc);
         }
     }

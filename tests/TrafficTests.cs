@@ -8,7 +8,7 @@ using static Kit;
 public class TrafficTests : GameTest
 {
     [Fact]
-    public void LevelTwoCTrafficSpawnsAtTheEdgesWithItsOwnRegistrationAndColour_AndIsReplacedAtTheLimit()
+    public void LevelTwoCTrafficSpawnsAtTheEdgesWithItsOwnRegistrationAndColour_TurnsAwayFromWhatIsNearAndIsReplacedAtTheLimit()
     {
         RandomTrafficManager manager = null;
         Levels.Define(6, content: () =>
@@ -25,11 +25,13 @@ public class TrafficTests : GameTest
             });
             GameObject Edge(string name, float x, float z) { var edge = Node(name, root.transform); edge.transform.localPosition = new Vector3(x, 0, z); return edge; }
             manager = Add<RandomTrafficManager>(root, ("spawnNorth", Edge("North", 0, 200)), ("spawnSouth", Edge("South", 0, -200)),
-                ("spawnWest", Edge("West", -300, 0)), ("spawnEast", Edge("East", 300, 0)), ("xRange", 50f), ("yRange", 10f), ("zRange", 50f),
+                ("spawnWest", Edge("West", -300, 0)), ("spawnEast", Edge("East", 300, 0)), ("xRange", 50f), ("yRange", 0f), ("zRange", 50f),
                 ("trafficCount", 3f), ("trafficC172", c172));
             Listen(root, Main.Channels.LoadedLevel, _ => manager.BeginLevel());
-            var limit = Pattern.Trigger("Limit", "AITrafficLimit", new Vector3(0, 40, 0), new Vector3(120, 20, 120));
-            limit.layer = 2;
+            // A building in the middle of the field on the traffic's layer, and the area's limits beyond the edges.
+            Add<BoxCollider>(Node("ControlTower"), ("size", new Vector3(60, 100, 60)));
+            foreach (var (x, z, width, depth) in new[] { (0f, 260f, 800f, 20f), (0f, -260f, 800f, 20f), (-360f, 0f, 20f, 600f), (360f, 0f, 20f, 600f) })
+                Pattern.Trigger("Limit", "AITrafficLimit", new Vector3(x, 40, z), new Vector3(width, 20, depth)).layer = 2;
         });
         Assert.True(Levels.Play(Main, 6));
         int pool = 100;
@@ -43,14 +45,8 @@ public class TrafficTests : GameTest
         var labels = Object.FindObjectsOfType<ATCRadar>().Where(r => r.SelectedPlane.GetComponent<TrafficAircraft>() != null);
         Assert.Equal(planes.Select(p => p.callsign).OrderBy(c => c), labels.Select(l => l.txtCallsign.text).OrderBy(c => c));
 
-        planes[0].AircraftSetPause(1);
-        planes[1].enabled = false;
-        planes[1].transform.position = planes[0].transform.position + planes[0].transform.right * 2;
-        float before = planes[0].currentHeading;
-        Engine.Wait(1.5f);
-        Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(planes[0].currentHeading, before - 90)), 0, 60);
-        planes[0].AircraftSetPause(0);
-        planes[1].enabled = true;
+        float heading = planes[0].transform.eulerAngles.y;
+        Assert.True(Engine.StepUntil(() => Mathf.Abs(Mathf.DeltaAngle(planes[0].transform.eulerAngles.y, heading)) > 30, 15));
 
         Assert.True(Engine.StepUntil(() => manager.Registrations.Count < pool - 3, 30));
         Engine.Step();
@@ -66,6 +62,7 @@ public class TrafficTests : GameTest
         {
             runways = new Runways(Main);
             runways.WindAndRunwayButtons(Main);
+            runways.Aircraft(Main, "Aircraft1", 1);
             var first = Node("Helicopter1");
             Add<SphereCollider>(first, ("radius", 1f));
             background.Add(Add<AircraftRandomFlightController>(first, ("RadarLabel", Main.RadarLabel), ("callsign", "H1"), ("helicopterLayer", (LayerMask)1)));
@@ -76,10 +73,7 @@ public class TrafficTests : GameTest
         Assert.True(Levels.Play(Main, 6));
         Engine.Wait(1);
         Assert.All(background, b => Assert.Equal(Vector3.zero, b.transform.position));
-        AircraftPlayer selected = null;
-        Engine.Build(() => selected = runways.Aircraft(Main, "Selected", 9));
-        Main.Channels.AircraftSelected.Invoke(selected.gameObject);
-        Engine.Step();
+        Program.Click("TakeoffButton");
         Assert.Equal(new[] { new Vector3(2, 28, 100), new Vector3(0, 28, 100) }, background.Select(b => b.transform.position - b.transform.forward * 22 * Engine.FrameTime));
         Engine.Wait(1);
         float Heading(MonoBehaviour b) => b.transform.eulerAngles.y;
@@ -146,11 +140,13 @@ public class TrafficTests : GameTest
     }
 
     [Fact]
-    public void AboveLevelNineAircraftNearerThanTheSafeDistanceLightTheirWarningsAndSignalTraffic()
+    public void AboveLevelNineAircraftNearerThanTheSafeDistanceLightTheirWarningsAndSoundTheTcasUntilApart()
     {
         AircraftPlayer first = null, second = null;
+        AudioSource tcas = null;
         Levels.Define(10, content: () =>
         {
+            tcas = new Runways(Main).WindAndRunwayButtons(Main).tcasSource;
             first = Pattern.Aircraft(Main, "Aircraft1", new Vector3(0, 28, 0), 90, 1);
             second = Pattern.Aircraft(Main, "Aircraft2", new Vector3(0, 28, 20), 90, 2);
             first.enabled = second.enabled = false;
@@ -162,9 +158,17 @@ public class TrafficTests : GameTest
         Engine.Step();
         Assert.True(first.aircraftWarningObj.activeSelf && second.aircraftWarningObj.activeSelf);
         Assert.Equal(new[] { 1, 1 }, signals);
+        Engine.Wait(0.2f);
+        Assert.True(tcas.isPlaying);
+        Engine.Wait(1.5f);
+        Assert.False(tcas.isPlaying);
+        Engine.Wait(0.5f);
+        Assert.True(tcas.isPlaying);
         second.transform.position = new Vector3(0, 28, 100);
         Engine.Step();
         Assert.False(first.aircraftWarningObj.activeSelf || second.aircraftWarningObj.activeSelf);
         Assert.Equal(0, signals[^1]);
+        Engine.Wait(3);
+        Assert.False(tcas.isPlaying);
     }
 }
