@@ -9,10 +9,6 @@ using static Kit;
 /// </summary>
 public class Tower
 {
-    public ATCRunwayManager Runways;
-    public Level3aManager Wind;
-    public TaxiwayManager Taxiways;
-    public NoiseStation Noise;
     public readonly List<AircraftATC> Aircraft = new List<AircraftATC>();
     public readonly IntEventChannel ActivateRunway = Asset<IntEventChannel>("ActivateRunway");
     public readonly Dictionary<string, ATCTrafficPoint> Points = new Dictionary<string, ATCTrafficPoint>();
@@ -22,21 +18,21 @@ public class Tower
     {
         BuildRunways();
         var windRoot = Node("Wind");
-        Wind = Add<Level3aManager>(windRoot, ("windDirParent", Node("WindDirection", windRoot.transform, false)),
+        var wind = Add<Level3aManager>(windRoot, ("windDirParent", Node("WindDirection", windRoot.transform, false)),
             ("windSock", Node("WindSock", windRoot.transform)), ("sock", Node("Sock", windRoot.transform).AddComponent<Cloth>()),
             ("windArrows", Node("WindArrows", windRoot.transform)), ("windLines", Node("WindLines", windRoot.transform)),
             ("runwayActivated", Asset<IntEventChannel>("RunwayPicked")));
-        Listen(windRoot, main.Channels.LandingRunway, Wind.ArrivalRunwayActivate);
-        Listen(windRoot, main.Channels.DepartureRunway, Wind.DepartRunwayActivate);
+        Listen(windRoot, main.Channels.LandingRunway, wind.ArrivalRunwayActivate);
+        Listen(windRoot, main.Channels.DepartureRunway, wind.DepartRunwayActivate);
         BuildTaxiways(main);
 
         var station = Node("NoiseStation");
         station.tag = "NoiseStation";
         station.transform.position = noiseStation ?? new Vector3(-150, 0, -60);
         var holder = Ui("NoiseHolder", canvas.transform);
-        Noise = Add<NoiseStation>(station, ("holder", holder), ("noiseLevel", Text(holder.transform, "NoiseLevel")),
+        var noise = Add<NoiseStation>(station, ("holder", holder), ("noiseLevel", Text(holder.transform, "NoiseLevel")),
             ("backgrd", Image(holder.transform, "NoiseBackground")), ("maxNoise", 100.0), ("offset", 1.0));
-        Listen(station, main.Channels.AircraftSelected, Noise.SelAcft);
+        Listen(station, main.Channels.AircraftSelected, noise.SelAcft);
 
         for (int i = 1; i <= aircraftCount; i++)
         {
@@ -95,7 +91,7 @@ public class Tower
                 (r + "DepartLeftTraffic", Node("LeftTraffic" + n, depart.transform)), (r + "DepartRightTraffic", Node("RightTraffic" + n, depart.transform)),
                 (r + "DepartLeftTrafficPattern", PatternPoints("Left")), (r + "DepartRightTrafficPattern", PatternPoints("Right")) });
         }
-        Runways = Add<ATCRunwayManager>(root, fields.ToArray());
+        Add<ATCRunwayManager>(root, fields.ToArray());
     }
 
     void BuildTaxiways(MainScene main)
@@ -109,7 +105,7 @@ public class Tower
         taxi.Join("X2", "AL1");
         taxi.Join("E1", "AL1");
         taxi.Join("AL4", "T1");
-        Taxiways = taxi.Build(main);
-        Listen(Taxiways.gameObject, main.Channels.TaxiwayClicked, Taxiways.TaxiwayClicked);
+        var manager = taxi.Build(main);
+        Listen(manager.gameObject, main.Channels.TaxiwayClicked, manager.TaxiwayClicked);
     }
 }
