@@ -268,11 +268,11 @@ public class ATCPanel : MonoBehaviour
                     break;
 
                 case 5:
-                    btnCallsign1.GetComponent<RectTransform>().localPosition = new Vector3(-144.0f, btnYPos, 0);
+                    btnCallsign1.GetComponent<RectTransform>().localPosition = new Vector3(-154.0f, btnYPos, 0);
                     btnCallsign2.GetComponent<RectTransform>().localPosition = new Vector3(-77.0f, btnYPos, 0);
                     btnCallsign3.GetComponent<RectTransform>().localPosition = new Vector3(0.0f, btnYPos, 0);
                     btnCallsign4.GetComponent<RectTransform>().localPosition = new Vector3(77.0f, btnYPos, 0);
-                    btnCallsign5.GetComponent<RectTransform>().localPosition = new Vector3(144.0f, btnYPos, 0);
+                    btnCallsign5.GetComponent<RectTransform>().localPosition = new Vector3(154.0f, btnYPos, 0);
 
                     btnCallsign1.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[0].GetComponent<AircraftATC>().callsign;
                     btnCallsign2.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[1].GetComponent<AircraftATC>().callsign;

@@ -92,7 +92,7 @@ public class ATCRadar : MonoBehaviour
                 // Update Altitude
                 if (calculateAltitude)
                 {
-                    altitude.text = ((int)(gameObject.transform.position.y * 35.714)).ToString() + "ft";
+                    altitude.text = ((int)(aircraftComputer.transform.position.y * 35.714)).ToString() + "ft";
                 }
             }
         }

@@ -183,9 +183,9 @@ public class AirTrafficController : MonoBehaviour
 
     private void AddNewPoint(SplineTrailRenderer trailRef)
     {
-        Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0)), out hitPlayerTest, float.MaxValue);
-        // No point is added when the cursor is over a Player-tagged object.
-        if (hitPlayerTest.transform.tag != "Player")
+        // No point is added when the cursor is over a Player-tagged object or over nothing at all.
+        if (Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0)), out hitPlayerTest, float.MaxValue) &&
+            hitPlayerTest.transform.tag != "Player")
         {
             trailRef.transform.position = hit.point + trailOffset;
         }

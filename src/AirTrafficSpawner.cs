@@ -194,7 +194,7 @@ public class AirTrafficSpawner : MonoBehaviour
             if (colliders.Length != 0)
             {
                 Vector3 awayDirection = (colliders[0].transform.position - transform.position).normalized;
-                float angle = Vector3.Angle(direction, awayDirection);
+                float angle = Vector3.Angle(transform.forward, awayDirection);
                 if (angle < 90f)
                 {
                     //turn away

@@ -513,9 +513,8 @@ public class AircraftATC : MonoBehaviour
                 LevelManager.Instance.selAcftSpeedMod = speedPlayerMod; // Update selected aircraft info
                 LevelManager.Instance.selAcftSpeedSlider = speedSliderControl.value;
 
-                // radar is created in Awake only when the level is 9 or lower. In other levels
-                // this field is never assigned there.
-                radar.SetActive(false);
+                // radar is created in Awake only when the level is 9 or lower.
+                if (radar != null) radar.SetActive(false);
             }
             else if (tp.pointType == TPType.EndLevel)
             {
@@ -665,7 +664,7 @@ public class AircraftATC : MonoBehaviour
         // it is started again.
         transform.position = startingPos;
         transform.rotation = Quaternion.Euler(0, startingRot.y, 0);
-        aircraftModel.transform.rotation = Quaternion.Euler(0, 0, 0);
+        aircraftModel.transform.localRotation = Quaternion.Euler(0, 0, 0);
         LevelManager.Instance.MoveMainCamera(0, -999, 0, -999);
 
         LevelManager.Instance.flyingAircraft.Remove(acPlayer);
@@ -684,7 +683,7 @@ public class AircraftATC : MonoBehaviour
 
         transform.position = startingPos;
         transform.rotation = Quaternion.Euler(0, startingRot.y, 0);
-        aircraftModel.transform.rotation = Quaternion.Euler(0, 0, 0);
+        aircraftModel.transform.localRotation = Quaternion.Euler(0, 0, 0);
         
         LevelManager.Instance.MoveMainCamera(0, -999, 0, -999);
         

@@ -947,7 +947,7 @@ public class AircraftPlayer : MonoBehaviour
                 CurrentStatus = AircraftStatus.Waiting;
                 transform.position = startingPos;
                 transform.rotation = Quaternion.Euler(0, startingRot.y, 0);
-                aircraftModel.transform.rotation = Quaternion.Euler(0, 0, 0);
+                aircraftModel.transform.localRotation = Quaternion.Euler(0, 0, 0);
                 trailReference.Clear();
 
                 // -999 is passed for two of the camera values here and in the resets below.
@@ -999,7 +999,7 @@ public class AircraftPlayer : MonoBehaviour
             CurrentStatus = AircraftStatus.Waiting;
             transform.position = startingPos;
             transform.rotation = Quaternion.Euler(0, startingRot.y, 0);
-            aircraftModel.transform.rotation = Quaternion.Euler(0, 0, 0);
+            aircraftModel.transform.localRotation = Quaternion.Euler(0, 0, 0);
 
             trailReference.Clear();
 
@@ -1188,7 +1188,7 @@ public class AircraftPlayer : MonoBehaviour
         CurrentStatus = AircraftStatus.Waiting;
         transform.position = startingPos;
         transform.rotation = Quaternion.Euler(0, startingRot.y, 0);
-        aircraftModel.transform.rotation = Quaternion.Euler(0, 0, 0);
+        aircraftModel.transform.localRotation = Quaternion.Euler(0, 0, 0);
         trailReference.Clear();
 
         LevelManager.Instance.MoveMainCamera(0, -999, 0, -999);

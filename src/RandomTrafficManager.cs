@@ -103,9 +103,9 @@ public class RandomTrafficManager : MonoBehaviour
     {
 
         GetSpawnPoint();
-        // Parented under this manager, so the spawn position and rotation are local to this
-        // transform.
-        GameObject obj = Instantiate(trafficC172, spawnPosition, spawnRotation, transform);
+        // Parented under this manager; the spawn position and rotation are local to this transform
+        // and are turned into world space for Instantiate.
+        GameObject obj = Instantiate(trafficC172, transform.TransformPoint(spawnPosition), transform.rotation * spawnRotation, transform);
         spawnedPlanes.Add(obj);
     }
 

@@ -142,6 +142,7 @@ public class TrafficAircraft : MonoBehaviour
             manager.RemovePlane(this.gameObject);
             manager.SpawnPlane();
             Destroy(radar);
+            Destroy(renderer.material);
             Destroy(this.gameObject);
         }
     }

@@ -8,7 +8,7 @@ public class WarningFlash : MonoBehaviour
 
      // Starts after a random 0.1 to 2.9 seconds so the lights don't blink in unison, then toggles
      // every 0.8 seconds.
-     var randomVar = new System.Random().Next(1, 30);
+     var randomVar = Random.Range(1, 30);
         var newValue = randomVar * 0.1f;
     InvokeRepeating("Flash", newValue, .8f);
     }

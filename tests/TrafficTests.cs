@@ -90,6 +90,8 @@ public class TrafficTests : GameTest
             aircraft = runways.Aircraft(Main, "Aircraft1", 1);
             var ground = Node("Ground");
             ground.layer = LayerMask.NameToLayer("Water");
+            // The ground ends short of the top of the screen.
+            ground.transform.position = new Vector3(0, 0, -880);
             Add<BoxCollider>(ground, ("size", new Vector3(2000, 1, 2000)));
         });
         Assert.True(Levels.Play(Main, 4));
@@ -133,6 +135,9 @@ public class TrafficTests : GameTest
         }
         Assert.Equal(start, aircraft.transform.position);
         Assert.True(aircraft.trailReference.spline.Length() > 30);
+        // Let go where the cursor is over nothing at all.
+        Input.SetMousePosition(camera.WorldToScreenPoint(new Vector3(0, 0, 140)));
+        Engine.Step();
         Input.SetMouseButton(0, false);
         Engine.Wait(2);
         Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(aircraft.transform.eulerAngles.y, heading + 90)), 0, 30);
