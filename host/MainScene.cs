@@ -308,6 +308,7 @@ public class MainScene
         }
         var player = full.AddComponent<FullscreenVideoPlayer>();
         var background = Ui("ProgressBarBG", full.transform, true, 800, 20, 0, -480);
+        background.AddComponent<Image>();
         var playPause = Button(full.transform, "PlayPauseButton", player.PlayPauseClick);
         Button(full.transform, "SkipButton", player.SkipVideo, "Skip");
         Set(player, ("vidGameIntro", Video(full, Application.streamingAssetsPath + "/Game_Intro.mp4")),

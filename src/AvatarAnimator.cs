@@ -50,8 +50,8 @@ public class AvatarAnimator : MonoBehaviour
 		if (ElapsedTime >= TimePerFrame)
 		{
 			ElapsedTime -= TimePerFrame;
-			CurrentFrameIndex += 1;
 			SetSprite();
+			CurrentFrameIndex += 1;
 
 			// An index equal to Length means the last sprite has already been shown. Looping
 			// restarts at 0; otherwise the component turns itself off.

@@ -158,6 +158,8 @@ public class FullscreenVideoPlayer : MonoBehaviour, IPointerDownHandler, IPointe
             float frac = dotTransform.anchoredPosition.x / barWidth;
             currVid.frame = (int)(frac * currVid.frameCount);
             currVid.Play();
+            vidPlay = true;
+            btnPlayPauseIcon.sprite = PauseIcon;
         }
     }
 
@@ -174,7 +176,7 @@ public class FullscreenVideoPlayer : MonoBehaviour, IPointerDownHandler, IPointe
                 dotTransform.anchoredPosition = new Vector3(barWidth, 0, 0);
             else if (oldXPos != 0 && dotStartPos + diff < 0)
                 dotTransform.anchoredPosition = new Vector3(0, 0, 0);
-            else if (oldXPos != barWidth && oldXPos != 0)
+            else if (dotStartPos + diff >= 0 && dotStartPos + diff <= barWidth)
                 dotTransform.anchoredPosition = new Vector3(dotStartPos + diff, 0, 0);
             // The fill always follows the dot.
             barTransform.localScale = new Vector3(dotTransform.anchoredPosition.x / barWidth, 1, 1);
@@ -206,7 +208,8 @@ public class FullscreenVideoPlayer : MonoBehaviour, IPointerDownHandler, IPointe
                 currVid = vidGameIntro;
                 break;
         }
-        // The error handler is attached only while preparing and is removed in FinishLoading.
+        // The error handler is attached only while preparing and is removed in FinishLoading, on an
+        // error or on a skip.
         currVid.errorReceived += LoadVidError;
         currVid.Prepare();
         print("Prepare done");
@@ -235,6 +238,9 @@ public class FullscreenVideoPlayer : MonoBehaviour, IPointerDownHandler, IPointe
 
     private void LoadVidError(VideoPlayer vp, string message)
     {
+        // The failed load ends here: its handler and its wait for preparation are dropped.
+        vp.errorReceived -= LoadVidError;
+        StopAllCoroutines();
         Debug.LogError("Error loading video: " + message);
         VideoUIClose();
     }
@@ -259,6 +265,10 @@ public class FullscreenVideoPlayer : MonoBehaviour, IPointerDownHandler, IPointe
 
     public void SkipVideo()
     {
+        // A video skipped while it loads is dropped with its load, so it never starts afterwards.
+        StopAllCoroutines();
+        CancelInvoke("FinishLoading");
+        currVid.errorReceived -= LoadVidError;
         VideoEnd(currVid);
     }
 

@@ -29,6 +29,7 @@ public class GameManager : Singleton<GameManager>
             return;
         }
 
+        OnBeforeStateChanged?.Invoke(newState);
         PrevState = State;
         State = newState;
 

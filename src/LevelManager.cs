@@ -762,8 +762,8 @@ public class LevelManager : Singleton<LevelManager>
     public bool IsNextLevelAvailable()
     {
         bool isNextAvailable = false;
-        // With build index equal to level number, a level is available while the current level is
-        // at most the build scene count; level 1 with 10 scenes gives 9, so true.
+        // With build index equal to level number, a level is available while the current level,
+        // already the one to load, is below the build scene count; level 1 with 10 scenes gives 9.
         if ((SceneManager.sceneCountInBuildSettings - _CurrentLevel) >= 1)
         {
             isNextAvailable = true;

@@ -470,6 +470,11 @@ public class MatchGame : MonoBehaviour
                     Destroy(movingCharacter);
                 }
             }
+            else
+            {
+                // Nothing at all under the cursor: the copy is discarded as on a missed slot.
+                Destroy(movingCharacter);
+            }
             // The drag state is reset whether or not anything was hit.
             moving = false;
             movingCharacter = null;
@@ -502,9 +507,9 @@ public class MatchGame : MonoBehaviour
             // keyed to that count.
             Answered++;
 
-            // Each finished word is worth 1000 plus the bonusPoints value held at this moment.
-            StaticInstance<LevelManager>.Instance.UpdateScore(1000 + bonusPoints);
+            // Each finished word is worth 1000 plus the bonus NextPanel works out and shows for it.
             NextPanel();
+            StaticInstance<LevelManager>.Instance.UpdateScore(1000 + bonusPoints);
 
         }
 

@@ -132,9 +132,9 @@ public class MenuLevelController : MonoBehaviour
 
     private void InitLevels(int levelAIdx, int levelBIdx, int levelCIdx)
     {
-        // Too few saved entries locks everything; with levelCIdx of -1 this compares with 0 and
-        // never locks.
-        if (loadedSave.levels.Length < levelCIdx + 1)
+        // Too few saved entries for the last sublevel locks everything; a levelCIdx of -1 leaves B
+        // as the last.
+        if (loadedSave.levels.Length < Mathf.Max(levelBIdx, levelCIdx) + 1)
         {
             print("First disable: " + loadedSave.levels.Length.ToString());
             DisableSubLevel(1);

@@ -36,7 +36,7 @@ public class VideoManager : Singleton<VideoManager>
         loadScreen.SetActive(true);
         fullVidPlayer.SetActive(true);
         currFullVideoType = (FullscreenVideoPlayer.VideoType)intType;
-        StartCoroutine(fullVidPlayer.GetComponentInParent<FullscreenVideoPlayer>().PlayVideo((FullscreenVideoPlayer.VideoType)intType));
+        fullVidPlayer.GetComponentInParent<FullscreenVideoPlayer>().StartCoroutine(fullVidPlayer.GetComponentInParent<FullscreenVideoPlayer>().PlayVideo((FullscreenVideoPlayer.VideoType)intType));
         
     }
 
@@ -48,12 +48,11 @@ public class VideoManager : Singleton<VideoManager>
     public void EndFullscreenVideo(int intType)
     {
         loadScreen.SetActive(false);
-        // Type 0 means the load failed, so video type 1 is requested again and the state is left
-        // unchanged.
+        // Type 0 is the game intro closing, played through or failed, so the full level intro
+        // (type 1) follows and the state is left unchanged.
         if(intType == 0)
         {
-            // Video failed to load
-            LoadFullscreenVideo(1); // attempt to reload video
+            LoadFullscreenVideo(1);
             return;
         }
         fullVidPlayer.SetActive(false);

@@ -27,8 +27,18 @@ public class LevelFlowTests : GameTest
         Program.Click("PlayPauseButton");
         Assert.False(players[0].isPlaying);
         Program.Click("PlayPauseButton");
-        Assert.True(Engine.StepUntil(() => players[1].isPlaying));
+        Assert.True(players[0].isPlaying);
+        // Pressed at the bar's left end and dragged half the screen: the video goes on from half way.
+        var bar = GameObject.Find("ProgressBarBG").transform.position;
+        Match.Drag(bar + new Vector3(-400, 0), bar + new Vector3(-400 + Screen.width / 2, 0));
+        Assert.InRange(players[0].frame, 49, 52);
+        Assert.True(players[0].isPlaying);
+        // The level's intro is skipped once it is ready but before it shows: it never plays.
+        Assert.True(Engine.StepUntil(() => players[1].isPrepared));
+        Assert.NotNull(GameObject.Find("LoadingPanel"));
         Program.Click("SkipButton");
+        Engine.Wait(1.5f);
+        Assert.False(players[1].isPlaying);
 
         Assert.True(Engine.StepUntil(() => Main.GameManager.State == GameState.Playing));
         Assert.Equal("Takeoff 1", GameObject.Find("TakeoffButton").GetComponentInChildren<TMP_Text>().text);

@@ -21,7 +21,7 @@ public class MatchTests : GameTest
         for (int word = 1; word <= 6; word++)
         {
             var letters = game.currAnswer.TakeWhile(l => l != MatchGame.Alphabet.None).ToList();
-            int score = Main.LevelManager.CurrentScore, heldBonus = game.bonusPoints;
+            int score = Main.LevelManager.CurrentScore;
             if (word == 3)
             {
                 var wrong = match.Icons.First(i => i.activeSelf && i.GetComponent<MatchCharacter>().letter != letters[0]);
@@ -36,8 +36,11 @@ public class MatchTests : GameTest
                 if (word == 1 && i == 0) Assert.Same(match.Sounds[(int)letters[0]], Main.AudioManager.effects.clip);
             }
             Assert.NotNull(GameObject.Find("NextPanel"));
-            if (word >= 3) Assert.InRange(game.bonusPoints, 4000, word == 3 ? 4800 : 5000);
-            Assert.Equal(score + 1000 + heldBonus, Main.LevelManager.CurrentScore);
+            // Each word scores 1000 and the bonus shown for it.
+            string body = GameObject.Find("Body").GetComponent<TMP_Text>().text;
+            int bonus = word >= 3 ? int.Parse(body.Split('\n')[0].Replace("Bonus Points: ", "")) : 0;
+            if (word >= 3) Assert.InRange(bonus, 4000, word == 3 ? 4800 : 5000);
+            Assert.Equal(score + 1000 + bonus, Main.LevelManager.CurrentScore);
             if (word <= 2) Assert.True(Engine.StepUntil(() => GameObject.Find("ScoreText").GetComponent<TMP_Text>().text == word * 1000 + "", 10));
             var tenLetters = game.lstWords.FirstOrDefault(w => !w.Contains(MatchGame.Alphabet.None));
             if (word == 4 && tenLetters != null)
