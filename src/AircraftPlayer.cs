@@ -261,7 +261,7 @@ public class AircraftPlayer : MonoBehaviour
 
                 // Steering is a yaw added each physics step from the joystick. It is skipped on
                 // final approach so the scripted landing rotation is not fought.
-                gameObject.transform.Rotate(gameObject.transform.rotation.x, tilt, gameObject.transform.rotation.z);
+                gameObject.transform.Rotate(0, tilt, 0);
             }
         }
         

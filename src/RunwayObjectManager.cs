@@ -638,6 +638,7 @@ public class RunwayObjectManager : Singleton<RunwayObjectManager>
                 break;
             case 36:
                 runway36.SetActive(true);
+                runway36TrafficBoxes.SetActive(false);
                 if (LevelManager.Instance._CurrentLevel == 8 && LevelManager.Instance.GetLandedCount() == 2)
                 {
                     runway36RightTrafficPoints.SetActive(true);

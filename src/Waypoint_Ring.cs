@@ -35,6 +35,7 @@ public class Waypoint_Ring : MonoBehaviour
     public AudioClip passSound;
     [SerializeField] private GameObject BaseCheckpoint;
     bool CurrentlyAnimating;
+    Quaternion startRotation;
     private SphereCollider cmpCollider;   //collider for the runway
 
     void Awake()
@@ -97,7 +98,7 @@ public class Waypoint_Ring : MonoBehaviour
     void Checkpoint_Passed()
     {   
         Vector3 newRotationValue = new Vector3(360f, 0, 0);
-        // Stops the previous spin so two spins never rotate the ring together.
+        // Stops the previous spin and puts the ring back, so two spins never rotate it together.
         if(CurrentlyAnimating == true) Reset(); //reset rotation if we hit waypoint again without animation ending
         CurrentlyAnimating = true;
         StartCoroutine(CheckPointPassedAnimation(Quaternion.Euler(newRotationValue), RotateSeconds));
@@ -110,7 +111,7 @@ public class Waypoint_Ring : MonoBehaviour
     IEnumerator CheckPointPassedAnimation(Quaternion endRotationValue, float duration)
     {
         float time = 0;
-        Quaternion startRotation = transform.rotation; 
+        startRotation = transform.rotation;
         while (time < duration)
         {
             transform.Rotate(0, rotationSpeed * Time.deltaTime, 0);
@@ -124,6 +125,7 @@ public class Waypoint_Ring : MonoBehaviour
     void Reset()
     {
         StopAllCoroutines();
+        transform.rotation = startRotation;
     }
 
     public void ResetActivatedAircraftList()
