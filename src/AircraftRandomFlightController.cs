@@ -31,7 +31,6 @@ public class AircraftRandomFlightController : MonoBehaviour
     public LayerMask helicopterLayer; // The layer for helicopters
 
     private float nextTurnTime;
-    private Vector3 direction;
     private Quaternion targetRotation;
     private float nextCheckTime;
     private float checkInterval = 1f; // Check for collisions every 1 second

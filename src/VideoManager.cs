@@ -36,7 +36,8 @@ public class VideoManager : Singleton<VideoManager>
         loadScreen.SetActive(true);
         fullVidPlayer.SetActive(true);
         currFullVideoType = (FullscreenVideoPlayer.VideoType)intType;
-        fullVidPlayer.GetComponentInParent<FullscreenVideoPlayer>().StartCoroutine(fullVidPlayer.GetComponentInParent<FullscreenVideoPlayer>().PlayVideo((FullscreenVideoPlayer.VideoType)intType));
+        var player = fullVidPlayer.GetComponentInParent<FullscreenVideoPlayer>();
+        player.StartCoroutine(player.PlayVideo((FullscreenVideoPlayer.VideoType)intType));
         
     }
 

@@ -33,11 +33,14 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>Starts again with these levels in the save file, as the player's earlier runs left it.</summary>
-    protected void RestartWithSaved(params LevelData[] levels)
+    protected void RestartWithSaved(params LevelData[] levels) => RestartWithSave(save => { foreach (var level in levels) save.levels[level.id - 1] = level; });
+
+    /// <summary>Starts again with the save file as the change leaves it, as earlier runs or builds left it.</summary>
+    protected void RestartWithSave(Action<SaveFile> change)
     {
         string saveFile = Path.Combine(DataPath, "SaveData.txt");
         var save = JsonUtility.FromJson<SaveFile>(File.ReadAllText(saveFile));
-        foreach (var level in levels) save.levels[level.id - 1] = level;
+        change(save);
         File.WriteAllText(saveFile, JsonUtility.ToJson(save));
         Restart();
     }

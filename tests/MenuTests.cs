@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -27,12 +26,11 @@ public class MenuTests : GameTest
         Assert.NotEqual(GameState.Menu, Main.GameManager.State);
 
         // A save from a build of seven levels, with 3A passed, locks level 3 whole.
-        RestartWithSaved(new LevelData { id = 7, stars = 1, score = 900, completed = true });
-        string saveFile = Path.Combine(DataPath, "SaveData.txt");
-        var save = JsonUtility.FromJson<SaveFile>(File.ReadAllText(saveFile));
-        save.levels = save.levels.Take(7).ToArray();
-        File.WriteAllText(saveFile, JsonUtility.ToJson(save));
-        Restart();
+        RestartWithSave(save =>
+        {
+            save.levels[6] = new LevelData { id = 7, stars = 1, score = 900, completed = true };
+            save.levels = save.levels.Take(7).ToArray();
+        });
         Program.Run(Main, "click Level3Tab");
         Assert.Contains("Title: \"Level 3A\"", shown = Shown());
         Assert.Contains("LevelA [locked]", shown);
