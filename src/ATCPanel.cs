@@ -143,7 +143,7 @@ public class ATCPanel : MonoBehaviour
         // The radar toggle is offered only in level 10. The null check lets the panel open before
         // a LevelManager exists, but RefreshCallsigns below still reads that instance without a
         // check.
-        if (StaticInstance<LevelManager>.Instance != null && StaticInstance<LevelManager>.Instance._CurrentLevel == 10)
+        if (LevelManager.Instance != null && LevelManager.Instance._CurrentLevel == 10)
         {
             btnRadar.SetActive(true);
         }
@@ -196,8 +196,8 @@ public class ATCPanel : MonoBehaviour
     /// </summary>
     private void RefreshCallsigns()
     {
-        int fc = StaticInstance<LevelManager>.Instance.flyingAircraft.Count;
-        if (fc > 0)
+        int flyingCount = LevelManager.Instance.flyingAircraft.Count;
+        if (flyingCount > 0)
         {
             // An aircraft now exists, so any running poll is stopped before the buttons are laid
             // out.
@@ -208,13 +208,13 @@ public class ATCPanel : MonoBehaviour
             }
 
             // Buttons are 77 units apart and centred on x = 0. For example, with four buttons the
-            // offsets are ±38.5 and ±115.5, and with five they are 0, ±77 and ±144.
-            switch (fc)
+            // offsets are ±38.5 and ±115.5, and with five they are 0, ±77 and ±154.
+            switch (flyingCount)
             {
                 case 1:
                     btnCallsign1.GetComponent<RectTransform>().localPosition = new Vector3(0.0f, btnYPos, 0);
 
-                    btnCallsign1.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[0].GetComponent<AircraftATC>().callsign;
+                    btnCallsign1.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[0].GetComponent<AircraftATC>().callsign;
                     btnCallsign1.SetActive(true);
                     btnCallsign2.SetActive(false);
                     btnCallsign3.SetActive(false);
@@ -226,8 +226,8 @@ public class ATCPanel : MonoBehaviour
                     btnCallsign1.GetComponent<RectTransform>().localPosition = new Vector3(-38.5f, btnYPos, 0);
                     btnCallsign2.GetComponent<RectTransform>().localPosition = new Vector3(38.5f, btnYPos, 0);
 
-                    btnCallsign1.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[0].GetComponent<AircraftATC>().callsign;
-                    btnCallsign2.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[1].GetComponent<AircraftATC>().callsign;
+                    btnCallsign1.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[0].GetComponent<AircraftATC>().callsign;
+                    btnCallsign2.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[1].GetComponent<AircraftATC>().callsign;
                     btnCallsign1.SetActive(true);
                     btnCallsign2.SetActive(true);
                     btnCallsign3.SetActive(false);
@@ -240,9 +240,9 @@ public class ATCPanel : MonoBehaviour
                     btnCallsign2.GetComponent<RectTransform>().localPosition = new Vector3(0.0f, btnYPos, 0);
                     btnCallsign3.GetComponent<RectTransform>().localPosition = new Vector3(77.0f, btnYPos, 0);
 
-                    btnCallsign1.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[0].GetComponent<AircraftATC>().callsign;
-                    btnCallsign2.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[1].GetComponent<AircraftATC>().callsign;
-                    btnCallsign3.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[2].GetComponent<AircraftATC>().callsign;
+                    btnCallsign1.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[0].GetComponent<AircraftATC>().callsign;
+                    btnCallsign2.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[1].GetComponent<AircraftATC>().callsign;
+                    btnCallsign3.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[2].GetComponent<AircraftATC>().callsign;
                     btnCallsign1.SetActive(true);
                     btnCallsign2.SetActive(true);
                     btnCallsign3.SetActive(true);
@@ -256,10 +256,10 @@ public class ATCPanel : MonoBehaviour
                     btnCallsign3.GetComponent<RectTransform>().localPosition = new Vector3(38.5f, btnYPos, 0);
                     btnCallsign4.GetComponent<RectTransform>().localPosition = new Vector3(115.5f, btnYPos, 0);
 
-                    btnCallsign1.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[0].GetComponent<AircraftATC>().callsign;
-                    btnCallsign2.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[1].GetComponent<AircraftATC>().callsign;
-                    btnCallsign3.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[2].GetComponent<AircraftATC>().callsign;
-                    btnCallsign4.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[3].GetComponent<AircraftATC>().callsign;
+                    btnCallsign1.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[0].GetComponent<AircraftATC>().callsign;
+                    btnCallsign2.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[1].GetComponent<AircraftATC>().callsign;
+                    btnCallsign3.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[2].GetComponent<AircraftATC>().callsign;
+                    btnCallsign4.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[3].GetComponent<AircraftATC>().callsign;
                     btnCallsign1.SetActive(true);
                     btnCallsign2.SetActive(true);
                     btnCallsign3.SetActive(true);
@@ -274,11 +274,11 @@ public class ATCPanel : MonoBehaviour
                     btnCallsign4.GetComponent<RectTransform>().localPosition = new Vector3(77.0f, btnYPos, 0);
                     btnCallsign5.GetComponent<RectTransform>().localPosition = new Vector3(154.0f, btnYPos, 0);
 
-                    btnCallsign1.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[0].GetComponent<AircraftATC>().callsign;
-                    btnCallsign2.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[1].GetComponent<AircraftATC>().callsign;
-                    btnCallsign3.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[2].GetComponent<AircraftATC>().callsign;
-                    btnCallsign4.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[3].GetComponent<AircraftATC>().callsign;
-                    btnCallsign5.GetComponentInChildren<TMP_Text>().text = StaticInstance<LevelManager>.Instance.flyingAircraft[4].GetComponent<AircraftATC>().callsign;
+                    btnCallsign1.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[0].GetComponent<AircraftATC>().callsign;
+                    btnCallsign2.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[1].GetComponent<AircraftATC>().callsign;
+                    btnCallsign3.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[2].GetComponent<AircraftATC>().callsign;
+                    btnCallsign4.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[3].GetComponent<AircraftATC>().callsign;
+                    btnCallsign5.GetComponentInChildren<TMP_Text>().text = LevelManager.Instance.flyingAircraft[4].GetComponent<AircraftATC>().callsign;
                     btnCallsign1.SetActive(true);
                     btnCallsign2.SetActive(true);
                     btnCallsign3.SetActive(true);
@@ -320,12 +320,12 @@ public class ATCPanel : MonoBehaviour
 
         // Only level 8 switches between Continue and Pattern, based on whether the selected
         // aircraft is still taxiing. In other levels both buttons keep their current active state.
-        if (StaticInstance<LevelManager>.Instance._CurrentLevel == 8)
+        if (LevelManager.Instance._CurrentLevel == 8)
         {
-            bool handOpened = (selAcft != null && selAcft.acPlayer.CurrentStatus != AircraftStatus.Taxiing);
+            bool doneTaxiing = (selAcft != null && selAcft.acPlayer.CurrentStatus != AircraftStatus.Taxiing);
 
-            btnTContinue.SetActive(!handOpened);
-            btnTPattern.SetActive(handOpened);
+            btnTContinue.SetActive(!doneTaxiing);
+            btnTPattern.SetActive(doneTaxiing);
         }
     }
 
@@ -335,7 +335,7 @@ public class ATCPanel : MonoBehaviour
     /// </summary>
     IEnumerator WaitForFlyingPlanes()
     {
-        while (StaticInstance<LevelManager>.Instance.flyingAircraft.Count < 1)
+        while (LevelManager.Instance.flyingAircraft.Count < 1)
         {
             yield return null;
         }
@@ -349,7 +349,7 @@ public class ATCPanel : MonoBehaviour
     /// </summary>
     public void btnCallsign_Click(int buttonIdx)
     {
-        AircraftATC newAircraftATC = StaticInstance<LevelManager>.Instance.flyingAircraft[buttonIdx].GetComponent<AircraftATC>();
+        AircraftATC newAircraftATC = LevelManager.Instance.flyingAircraft[buttonIdx].GetComponent<AircraftATC>();
         if (newAircraftATC != selAcft)
         {
             if (selAcft != null)
@@ -408,7 +408,7 @@ public class ATCPanel : MonoBehaviour
         {
             // Takeoff is the last tower step for a departure. The expected command is cleared so
             // repeated clicks do nothing, and the view goes back to the callsign list.
-            StaticInstance<LevelManager>.Instance.MoveMainCamera(0, 160, 0, 150);
+            LevelManager.Instance.MoveMainCamera(0, 160, 0, 150);
             selAcft.acPlayer.CurrentStatus = AircraftStatus.Takeoff;
             selAcft.expectedCommand = ATCCommand.None;
             EnablePanel(pnlCallsigns);
@@ -473,7 +473,7 @@ public class ATCPanel : MonoBehaviour
         {
             case ATCRole.Ground:
                 currRole = ATCRole.Ground;
-                StaticInstance<LevelManager>.Instance.MoveMainCamera(0, 160, -3, 55);
+                LevelManager.Instance.MoveMainCamera(0, 160, -3, 55);
                 selAcft.expectedCommand = ATCCommand.Taxi;
                 break;
             case ATCRole.Tower:
@@ -507,7 +507,7 @@ public class ATCPanel : MonoBehaviour
     /// </summary>
     public void btnRunway_Click(int runway)
     {
-        if (runway != StaticInstance<Level3aManager>.Instance.correctRunway)
+        if (runway != Level3aManager.Instance.correctRunway)
         {
             return;
         }
@@ -590,14 +590,14 @@ public class ATCPanel : MonoBehaviour
         if ((isLeft && selAcft.expectedPattern == ATCPattern.Left) || (!isLeft && selAcft.expectedPattern == ATCPattern.Right))
         {
             EnablePattern.Invoke(false);
-            StaticInstance<GameManager>.Instance.ChangeState(GameState.Playing);
+            GameManager.Instance.ChangeState(GameState.Playing);
             EnablePanel(pnlCallsigns);
         }
     }
 
     public void btnContinue_Click()
     {
-        StaticInstance<GameManager>.Instance.ChangeState(GameState.Playing);
+        GameManager.Instance.ChangeState(GameState.Playing);
         needCrossRunway = false;
         // The inner check repeats the outer condition, so only an arrival's expected command is
         // cleared. A departure's expected command is left unchanged.

@@ -52,7 +52,7 @@ public class ATCRadar : MonoBehaviour
             // -20 along z.
             InfoText.transform.position = new Vector3(SelectedPlane.transform.position.x + 65.0f,
                                                       SelectedPlane.transform.position.y,
-                                                      SelectedPlane.transform.position.z + -20.0f);
+                                                      SelectedPlane.transform.position.z - 20.0f);
 
             if (aircraftPlayer != null)
             {
@@ -115,7 +115,7 @@ public class ATCRadar : MonoBehaviour
 
         SelectedPlane = plane;
 
-        if (isPlayer && StaticInstance<LevelManager>.Instance._CurrentLevel != 7)
+        if (isPlayer && LevelManager.Instance._CurrentLevel != 7)
         {
             aircraftPlayer = plane.GetComponent<AircraftPlayer>();
         }

@@ -32,9 +32,9 @@ public class AirTrafficController : MonoBehaviour
     void Update()
     {
         // Path drawing and traffic checks are off on level 7 and in first-person levels.
-        if (StaticInstance<LevelManager>.Instance._CurrentLevel == 7 || //airport level
-            StaticInstance<LevelManager>.Instance._CurrentLevelDef != null &&
-            StaticInstance<LevelManager>.Instance._CurrentLevelDef.PlayInFirstPerson)
+        if (LevelManager.Instance._CurrentLevel == 7 || //airport level
+            LevelManager.Instance._CurrentLevelDef != null &&
+            LevelManager.Instance._CurrentLevelDef.PlayInFirstPerson)
         {
             return;
         }
@@ -49,9 +49,9 @@ public class AirTrafficController : MonoBehaviour
             ray = Camera.main.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
             if (Physics.Raycast(ray, out hit, float.MaxValue, LayerNameToIntMask(this.playerLayerName)))
             {
-                if (hit.transform.GetComponent<Collider>().gameObject.CompareTag("Player"))
+                if (hit.transform.CompareTag("Player"))
                 {
-                    StaticInstance<CameraControl>.Instance.canMoveCam = false;
+                    CameraControl.Instance.canMoveCam = false;
                     plane = hit.transform.gameObject.GetComponent<AircraftPlayer>();
                     // Only aircraft that are flying or descending can take a new path; the camera
                     // stays locked in this case.
@@ -60,11 +60,11 @@ public class AirTrafficController : MonoBehaviour
                     {
                         return;
                     }
-                    if (StaticInstance<LevelManager>.Instance.selAcftChangeable)
+                    if (LevelManager.Instance.selAcftChangeable)
                     {
                         if (SelectedAircraft != null)
                         {
-                            SelectedAircraft.transform.gameObject.GetComponent<AircraftPlayer>().Deselected();
+                            SelectedAircraft.GetComponent<AircraftPlayer>().Deselected();
                         }
                         
                         SelectedAircraft = hit.transform.gameObject;
@@ -75,7 +75,7 @@ public class AirTrafficController : MonoBehaviour
                     // up.
                     plane.pauseMod = 0;
                     drawing = true;
-                    plane.rotY = plane.gameObject.transform.rotation.eulerAngles.y;
+                    plane.rotY = plane.transform.rotation.eulerAngles.y;
                     trailOffset = new Vector3(0, plane.transform.position.y, 0);
                     trailReference = plane.trailReference;
                     playerSelected = true;
@@ -103,7 +103,7 @@ public class AirTrafficController : MonoBehaviour
                 plane.pauseMod = 1;
             }
 
-            StaticInstance<CameraControl>.Instance.canMoveCam = true;
+            CameraControl.Instance.canMoveCam = true;
             playerSelected = false;
             initialPoint = true;
 
@@ -118,18 +118,18 @@ public class AirTrafficController : MonoBehaviour
             MoveOnFloor(trailReference);
         }
 
-        if (StaticInstance<LevelManager>.Instance._CurrentLevel > 9) //this is level 2c and greater; we have traffic control
+        if (LevelManager.Instance._CurrentLevel > 9) //this is level 2c and greater; we have traffic control
         {
-            bool amounWithinSafeDistance = false;
+            bool anyWithinSafeDistance = false;
             // Every ordered pair is checked, so each close pair is found twice. The traffic
             // channel gets 1 for each of these hits and 0 once when no pair is close.
-            for (int a = 0; a < StaticInstance<LevelManager>.Instance.flyingAircraft.Count; a++)
+            for (int a = 0; a < LevelManager.Instance.flyingAircraft.Count; a++)
             {
                 bool acftWithinSafeDistance = false;
-                AircraftPlayer aircraft1 = StaticInstance<LevelManager>.Instance.flyingAircraft[a];
-                for (int b = 0; b < StaticInstance<LevelManager>.Instance.flyingAircraft.Count; b++)
+                AircraftPlayer aircraft1 = LevelManager.Instance.flyingAircraft[a];
+                for (int b = 0; b < LevelManager.Instance.flyingAircraft.Count; b++)
                 {
-                    AircraftPlayer aircraft2 = StaticInstance<LevelManager>.Instance.flyingAircraft[b];
+                    AircraftPlayer aircraft2 = LevelManager.Instance.flyingAircraft[b];
 
                     if (aircraft1 == aircraft2) continue; // Skip comparing with itself
 
@@ -138,7 +138,7 @@ public class AirTrafficController : MonoBehaviour
                         aircraft1.aircraftWarningObj.SetActive(true);
                         aircraft2.aircraftWarningObj.SetActive(true);
                         acftWithinSafeDistance = true;
-                        amounWithinSafeDistance = true;
+                        anyWithinSafeDistance = true;
                         trafficChannel.Invoke(1);
                     }
 
@@ -151,7 +151,7 @@ public class AirTrafficController : MonoBehaviour
                 }
             }
 
-            if (!amounWithinSafeDistance)
+            if (!anyWithinSafeDistance)
             {
                 trafficChannel.Invoke(0);
             }

@@ -37,8 +37,8 @@ public class AirTrafficSpawner : MonoBehaviour
 
     private void Awake()
     {
-        if( StaticInstance<LevelManager>.Instance._CurrentLevel == 6 ||
-            StaticInstance<LevelManager>.Instance._CurrentLevel == 8 )
+        if( LevelManager.Instance._CurrentLevel == 6 ||
+            LevelManager.Instance._CurrentLevel == 8 )
         {
             radar = Instantiate(RadarLabel, new Vector3(this.transform.position.x + 65f, 0, this.transform.position.z - 20f), new Quaternion(0, 0, 0, 0));
             radar.GetComponent<ATCRadar>().CreateLabel(this.gameObject, false, callsign, true); // Create the label and line
@@ -54,7 +54,7 @@ public class AirTrafficSpawner : MonoBehaviour
     {
         // Nothing moves, spawns or turns until the player has an aircraft selected, or while the
         // game is paused.
-        if (StaticInstance<LevelManager>.Instance.selectedAircraft == null || StaticInstance<GameManager>.Instance.PauseStates.Contains(StaticInstance<GameManager>.Instance.State))
+        if (LevelManager.Instance.selectedAircraft == null || GameManager.Instance.PauseStates.Contains(GameManager.Instance.State))
         {
             return;
         }
@@ -64,7 +64,7 @@ public class AirTrafficSpawner : MonoBehaviour
         {
             // This pops a distinct spawn index from the shared stack, once per aircraft; the stack
             // must not be empty.
-            Transform spwn = StaticInstance<Level2cManager>.Instance.spawnPointList.spawnPoints[StaticInstance<Level2cManager>.Instance.spawnPointIdx.Pop()].transform;
+            Transform spwn = Level2cManager.Instance.spawnPointList.spawnPoints[Level2cManager.Instance.spawnPointIdx.Pop()].transform;
             // Altitude is fixed at 28 whatever the spawn point's height.
             transform.position = new Vector3(spwn.position.x, 28f, spwn.position.z);
             transform.eulerAngles = spwn.eulerAngles;
@@ -76,7 +76,7 @@ public class AirTrafficSpawner : MonoBehaviour
 
         // Ensure the aircraft always moves forward
         // plane movment
-        speed = ((minSpeedKts + StaticInstance<LevelManager>.Instance.selAcftSpeedMod) + 53) * pauseMod;
+        speed = ((minSpeedKts + LevelManager.Instance.selAcftSpeedMod) + 53) * pauseMod;
         // Example: (22 + 0 + 53) × 1 gives 75 units per second, and a pauseMod of 0 stops
         // movement.
         transform.Translate(Vector3.forward * speed * Time.deltaTime);
@@ -199,10 +199,7 @@ public class AirTrafficSpawner : MonoBehaviour
                     //turn away
                     float rightOrLeft = Random.Range(0f, 1f) < 0.5f ? 1f : -1f;
                     turnAngle = Random.Range(turnAngleMin, turnAngleMax);
-                    float turn = rightOrLeft * turnAngle;// Calculate the resulting angle
-
                     // Calculate the new rotation
-                    Quaternion rightOrLeftRotation = Quaternion.Euler(0f, turn, 0f);
                     float newRotation = transform.eulerAngles.y + rightOrLeft * turnAngle;
 
                     // Create rotation offsets
@@ -213,10 +210,7 @@ public class AirTrafficSpawner : MonoBehaviour
             {
                 // Randomly decide to turn left or right
                 float rightOrLeft = Random.Range(-1f, 1f);
-                float turn = rightOrLeft * turnAngle;// Calculate the resulting angle
-
                 // Calculate the new rotation
-                Quaternion rightOrLeftRotation = Quaternion.Euler(0f, turn, 0f);
                 float newRotation = transform.eulerAngles.y + rightOrLeft * turnAngle;
 
                 // Create rotation offsets

@@ -166,7 +166,7 @@ public class AircraftATC : MonoBehaviour
 
         if (LevelManager.Instance._CurrentLevel <= 9)
         {
-            radar = Instantiate(RadarLabel, new Vector3(transform.position.x + 65, 0, transform.position.z + -20), new Quaternion(0, 0, 0, 0));
+            radar = Instantiate(RadarLabel, new Vector3(transform.position.x + 65, 0, transform.position.z - 20), new Quaternion(0, 0, 0, 0));
             radar.GetComponent<ATCRadar>().CreateLabel(gameObject, true, callsign, true);
             radar.SetActive(false);
         }
@@ -757,8 +757,8 @@ public class AircraftATC : MonoBehaviour
             {
                 for (int i = 0; i < currTrafficPoints.Count; i++)
                 {
-                    ATCTrafficPoint apcController = currTrafficPoints[i];
-                    float dist = Vector3.Distance(gameObject.transform.position, apcController.gameObject.transform.position);
+                    ATCTrafficPoint trafficPoint = currTrafficPoints[i];
+                    float dist = Vector3.Distance(gameObject.transform.position, trafficPoint.gameObject.transform.position);
                     if (dist < nearestDist)
                     {
                         nearestDist = dist;

@@ -37,8 +37,8 @@ public class AircraftRandomFlightController : MonoBehaviour
 
     private void Awake()
     {
-        if( StaticInstance<LevelManager>.Instance._CurrentLevel == 6 ||
-            StaticInstance<LevelManager>.Instance._CurrentLevel == 8 )
+        if( LevelManager.Instance._CurrentLevel == 6 ||
+            LevelManager.Instance._CurrentLevel == 8 )
         {
             // The label is offset 65 units in x and -20 in z from the aircraft; it is created only
             // on levels 6 and 8.
@@ -56,7 +56,7 @@ public class AircraftRandomFlightController : MonoBehaviour
     {
         // Nothing moves, spawns or turns until the player has an aircraft selected, or while the
         // game is in a pause state.
-        if (StaticInstance<LevelManager>.Instance.selectedAircraft == null || StaticInstance<GameManager>.Instance.PauseStates.Contains(StaticInstance<GameManager>.Instance.State))
+        if (LevelManager.Instance.selectedAircraft == null || GameManager.Instance.PauseStates.Contains(GameManager.Instance.State))
         {
             return;
         }
@@ -67,7 +67,7 @@ public class AircraftRandomFlightController : MonoBehaviour
             // Each aircraft pops its own index off the shared stack, so no two aircraft take the
             // same spawn point; this runs once per aircraft and needs enough indices left on the
             // stack.
-            Transform spwn = StaticInstance<Level2cManager>.Instance.spawnPointList.spawnPoints[StaticInstance<Level2cManager>.Instance.spawnPointIdx.Pop()].transform;
+            Transform spwn = Level2cManager.Instance.spawnPointList.spawnPoints[Level2cManager.Instance.spawnPointIdx.Pop()].transform;
             // Altitude is fixed at 28 whatever the spawn point's height, while heading comes from
             // the spawn point.
             transform.position = new Vector3(spwn.position.x, 28f, spwn.position.z);
@@ -80,7 +80,7 @@ public class AircraftRandomFlightController : MonoBehaviour
 
         // Ensure the aircraft always moves forward
         // plane movment
-        speed = ((minSpeedKts + StaticInstance<LevelManager>.Instance.selAcftSpeedMod) + 53) * pauseMod;
+        speed = ((minSpeedKts + LevelManager.Instance.selAcftSpeedMod) + 53) * pauseMod;
         // Speed is recomputed every frame, so selAcftSpeedMod changes apply at once. Example: 22 +
         // 0 + 53 = 75 units per second, and 0 while paused.
         transform.Translate(Vector3.forward * speed * Time.deltaTime);
@@ -208,10 +208,7 @@ public class AircraftRandomFlightController : MonoBehaviour
                     //turn away
                     float rightOrLeft = Random.Range(0f, 1f) < 0.5f ? 1f : -1f;
                     turnAngle = Random.Range(turnAngleMin, turnAngleMax);
-                    float turn = rightOrLeft * turnAngle;// Calculate the resulting angle
-
                     // Calculate the new rotation
-                    Quaternion rightOrLeftRotation = Quaternion.Euler(0f, turn, 0f);
                     float newRotation = transform.eulerAngles.y + rightOrLeft * turnAngle;
 
                     // Create rotation offsets
@@ -222,10 +219,7 @@ public class AircraftRandomFlightController : MonoBehaviour
             {
                 // Randomly decide to turn left or right
                 float rightOrLeft = Random.Range(-1f, 1f);
-                float turn = rightOrLeft * turnAngle;// Calculate the resulting angle
-
                 // Calculate the new rotation
-                Quaternion rightOrLeftRotation = Quaternion.Euler(0f, turn, 0f);
                 float newRotation = transform.eulerAngles.y + rightOrLeft * turnAngle;
 
                 // Create rotation offsets

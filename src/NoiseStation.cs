@@ -13,7 +13,7 @@ public class NoiseStation : MonoBehaviour
     public double offset;
     public double maxNoise;
     public double currNoiseLevel;
-    Color red = new Color(255 / 255F, 0 / 255F, 0 / 255F);
+    Color red = Color.red;
     Color green = new Color(0, 0.8679245f, 0);
     public TMP_Text noiseLevel;
     public Image backgrd;
@@ -31,31 +31,31 @@ public class NoiseStation : MonoBehaviour
         {
             // Noise falls with distance: maxNoise minus distance times offset, rounded to whole
             // units and floored at 40.
-            double test = Vector3.Distance(selAcft.transform.position, this.transform.position);
-            test = Math.Round(maxNoise - (test * offset), 0);
-            test = (test < 40)? 40 : test;
+            double noise = Vector3.Distance(selAcft.transform.position, this.transform.position);
+            noise = Math.Round(maxNoise - (noise * offset), 0);
+            noise = (noise < 40)? 40 : noise;
             float colFloat;
 
             // Colour runs green to red over 30 to 90, e.g. 60 gives halfway; values below 40
             // cannot occur after the floor.
-            if(test <= 30)
+            if(noise <= 30)
             {
                 colFloat = 0;
             }
-            else if(test >= 90)
+            else if(noise >= 90)
             {
                 colFloat = 1;
             }
             else
             {
-                colFloat = (float)((test - 30) / 60);
+                colFloat = (float)((noise - 30) / 60);
             }
             backgrd.color = Color.Lerp(green, red, colFloat);
 
-            currNoiseLevel = test;
-            noiseLevel.text = test.ToString();
+            currNoiseLevel = noise;
+            noiseLevel.text = noise.ToString();
             // Above 60 the aircraft is flagged too loud once and monitoring stops.
-            if(test > 60)
+            if(noise > 60)
             {
                 selAcft.GetComponent<AircraftATC>().AircraftTooLoud();
                 selAcft = null;

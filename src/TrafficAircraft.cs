@@ -58,8 +58,7 @@ public class TrafficAircraft : MonoBehaviour
 
             // Copying the material keeps the colour change from affecting every aircraft sharing
             // it.
-            Material mat2 = new Material(mat);
-            renderer.material = mat2;
+            renderer.material = new Material(mat);
             renderer.material.SetColor("_BaseColor", Random.ColorHSV(0f, 1f, 1f, 1f, 0.5f, 1f));
         }
 
@@ -79,11 +78,11 @@ public class TrafficAircraft : MonoBehaviour
         }
         // Base speed is minSpeedKts + 53 plus the selected aircraft's modifier and this plane's
         // offset; either pause factor being 0 stops it.
-        speed = (minSpeedKts + LevelManager.Instance.selAcftSpeedMod + 53 + (speedMod)) * pauseMod * trafficPauseMod;
+        speed = (minSpeedKts + LevelManager.Instance.selAcftSpeedMod + 53 + speedMod) * pauseMod * trafficPauseMod;
         transform.Translate(Vector3.forward * speed * Time.deltaTime);
         // Altitude is pinned at 40 so translation and turns never change height.
         transform.position = new Vector3(transform.position.x, 40, transform.position.z);
-        if ((transform.rotation != targetRotation))
+        if (transform.rotation != targetRotation)
         {
             //slow timing required to see state change to red on AITrafficRadar            
             transform.rotation = Quaternion.Lerp(transform.rotation, targetRotation, Time.deltaTime * turnSmoothTime);

@@ -5,12 +5,9 @@ public class WarningFlash : MonoBehaviour
     bool isFlash;
     private void OnEnable()
     {
-
-     // Starts after a random 0.1 to 2.9 seconds so the lights don't blink in unison, then toggles
-     // every 0.8 seconds.
-     var randomVar = Random.Range(1, 30);
-        var newValue = randomVar * 0.1f;
-    InvokeRepeating("Flash", newValue, .8f);
+        // Starts after a random 0.1 to 2.9 seconds so the lights don't blink in unison, then toggles
+        // every 0.8 seconds.
+        InvokeRepeating("Flash", Random.Range(1, 30) * 0.1f, .8f);
     }
 
     private void OnDisable()
