@@ -5,7 +5,7 @@ public class DEBUGSoundIsPlaying : MonoBehaviour
     AudioSource[] sources;
     void Start()
     {
-        sources = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
+        sources = FindObjectsOfType<AudioSource>();
     }
 
     void Update()
@@ -13,7 +13,7 @@ public class DEBUGSoundIsPlaying : MonoBehaviour
         // On release of A, rescans all AudioSources and logs each one playing. It then pauses the
         // editor with Debug.Break.
         if(Input.GetKeyUp("a")) {
-            sources = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
+            sources = FindObjectsOfType<AudioSource>();
             foreach(AudioSource s in sources) {
                 if(s.isPlaying) {
                     Debug.Log(s.name + " is playing " + s.clip.name);

@@ -15,7 +15,7 @@ public class DropdownSample : MonoBehaviour
     public void OnButtonClick()
     {
         text.text = (dropdownWithPlaceholder.value > -1) ?
-            $"Selected values:\n{dropdownWithoutPlaceholder.value.ToString()} - {dropdownWithPlaceholder.value.ToString()}" :
-            $"Error: Please make a selection";
+            $"Selected values:\n{dropdownWithoutPlaceholder.value} - {dropdownWithPlaceholder.value}" :
+            "Error: Please make a selection";
     }
 }

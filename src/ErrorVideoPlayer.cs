@@ -114,7 +114,7 @@ public class ErrorVideoPlayer : MonoBehaviour
     {
         currVid.loopPointReached -= VideoEnd;
         currVid.Stop();
-        vidOutput.gameObject.SetActive(false);
+        vidOutput.SetActive(false);
         vidFrame.SetActive(false);
         vidEndChannel.Invoke((int) currType);
     }

@@ -94,9 +94,9 @@ public class FullscreenVideoPlayer : MonoBehaviour, IPointerDownHandler, IPointe
     {
         // URLs are rebuilt on every enable as root + level name + ".mp4", so they follow the level
         // that is current at that moment.
-        vidLevelIntroFull.url = StaticInstance<VideoManager>.Instance.VideoRootUrl + StaticInstance<LevelManager>.Instance._CurrentLevelDef.LevelIntroFullVideoURL + ".mp4";
-        vidLevelIntro.url = StaticInstance<VideoManager>.Instance.VideoRootUrl + StaticInstance<LevelManager>.Instance._CurrentLevelDef.LevelIntroVideoURL + ".mp4";
-        vidLevelHowToPlay.url = StaticInstance<VideoManager>.Instance.VideoRootUrl + StaticInstance<LevelManager>.Instance._CurrentLevelDef.LevelHowToPlayVideoURL + ".mp4";
+        vidLevelIntroFull.url = VideoManager.Instance.VideoRootUrl + LevelManager.Instance._CurrentLevelDef.LevelIntroFullVideoURL + ".mp4";
+        vidLevelIntro.url = VideoManager.Instance.VideoRootUrl + LevelManager.Instance._CurrentLevelDef.LevelIntroVideoURL + ".mp4";
+        vidLevelHowToPlay.url = VideoManager.Instance.VideoRootUrl + LevelManager.Instance._CurrentLevelDef.LevelHowToPlayVideoURL + ".mp4";
         // Starts with an empty bar, the dot at the left edge and the pause icon, because playback
         // begins in the playing state.
         barTransform.localScale = new Vector3(0, 1, 1);
@@ -111,7 +111,7 @@ public class FullscreenVideoPlayer : MonoBehaviour, IPointerDownHandler, IPointe
         {
             // Fraction of the video played. For example, frame 150 of 600 gives 0.25, so the dot
             // sits at a quarter of barWidth.
-            float frac = (float)(currVid.frame / (float)currVid.frameCount);
+            float frac = currVid.frame / (float)currVid.frameCount;
             // While scrubbing, the drag handlers own the bar and dot, so playback must not
             // overwrite them.
             if (!scrubbing)

@@ -9,17 +9,17 @@ public class GamePanel : MonoBehaviour
     {
         // Level 7 shows the matching background and every other level hides it. The ATC panel is
         // hidden in both cases.
-        if (StaticInstance<LevelManager>.Instance != null && StaticInstance<LevelManager>.Instance._CurrentLevel != 7)
+        if (LevelManager.Instance != null && LevelManager.Instance._CurrentLevel != 7)
         {
             ATCPanel.SetActive(false);
             MatchingBG.SetActive(false);
         }
-        else if (StaticInstance<LevelManager>.Instance != null && StaticInstance<LevelManager>.Instance._CurrentLevel == 7)
+        else if (LevelManager.Instance != null && LevelManager.Instance._CurrentLevel == 7)
         {
             MatchingBG.SetActive(true);
             ATCPanel.SetActive(false);
         }
-        else if (StaticInstance<LevelManager>.Instance != null)
+        else if (LevelManager.Instance != null)
         {
             MatchingBG.SetActive(false);
         }

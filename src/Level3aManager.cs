@@ -149,13 +149,10 @@ public class Level3aManager : Singleton<Level3aManager>
     /// </summary>
     public void SetLeftPatternPointsActive(bool active) {
         print("SET LEFT PATTERN PTS ACTIVE: " + active);
-        int count = 0;
         // left points
         if (ATCRunwayManager.Instance.currDepartLeftTrafficPattern != null) {
             foreach(GameObject point in ATCRunwayManager.Instance.currDepartLeftTrafficPattern)
             {
-                count++;
-
                 // get child 0 (the indicator) and turn it on
                 point.transform.GetChild(0).gameObject.SetActive(active);
             }
@@ -163,13 +160,10 @@ public class Level3aManager : Singleton<Level3aManager>
     }
 
     public void SetRightPatternPointsActive(bool active) {
-        int count = 0;
         // right points
         if (ATCRunwayManager.Instance.currDepartRightTrafficPattern != null) {
             foreach(GameObject point in ATCRunwayManager.Instance.currDepartRightTrafficPattern)
             {
-                count++;
-
                 // get child 0 (the indicator) and turn it on
                 point.transform.GetChild(0).gameObject.SetActive(active);
             }
@@ -187,14 +181,12 @@ public class Level3aManager : Singleton<Level3aManager>
     /// point so the rest of the pattern is still updated.
     /// </summary>
     public void SetLeftPatternPointsLightsActive(bool active) {
-        int count = 0;
         // left points
         if (ATCRunwayManager.Instance.currDepartLeftTrafficPattern != null) {
             foreach(GameObject point in ATCRunwayManager.Instance.currDepartLeftTrafficPattern)
             {
                 try {
                     point.GetComponentInChildren<TrafficPoint_Ring>().shouldLight = active;
-                    count++;
                 }
                 catch {
                     // do nothing
@@ -204,14 +196,12 @@ public class Level3aManager : Singleton<Level3aManager>
     }
 
     public void SetRightPatternPointsLightsActive(bool active) {
-        int count = 0;
         // right points
         if (ATCRunwayManager.Instance.currDepartRightTrafficPattern != null) {
             foreach(GameObject point in ATCRunwayManager.Instance.currDepartRightTrafficPattern)
             {
                 try {
                     point.GetComponentInChildren<TrafficPoint_Ring>().shouldLight = active;
-                    count++;
                 }
                 catch {
                     // do nothing

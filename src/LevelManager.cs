@@ -155,8 +155,8 @@ public class LevelManager : Singleton<LevelManager>
         {
             _MainCamera.GetComponent<Camera>().orthographicSize = _CurrentLevelDef.MainCameraFOV;
 
-            StaticInstance<CameraControl>.Instance.xLimit = _CurrentLevelDef.MainCameraXLimit;
-            StaticInstance<CameraControl>.Instance.zLimit = _CurrentLevelDef.MainCameraZLimit;
+            CameraControl.Instance.xLimit = _CurrentLevelDef.MainCameraXLimit;
+            CameraControl.Instance.zLimit = _CurrentLevelDef.MainCameraZLimit;
             _ClearedForTakeoffBtn.GetComponentInChildren<TMP_Text>().text = _CurrentLevelDef.TakeoffBtnLabel;
 
             // The view is a toggle, so it is switched only when it differs from what the level
@@ -280,7 +280,7 @@ public class LevelManager : Singleton<LevelManager>
             // the level but fails it unless it is level 7, which always passes.
             LevelPassed = DidAllAircraftLandSuccessfully();
 
-            if (StaticInstance<LevelManager>.Instance._CurrentLevel == 7)
+            if (_CurrentLevel == 7)
             {
                 LevelPassed = true;
             }
@@ -288,9 +288,9 @@ public class LevelManager : Singleton<LevelManager>
             // ResetLevel clears the aircraft and waypoint lists, so the landed counts must already
             // be read before this.
             ResetLevel();
-            _LevelCompletedVideo.url = StaticInstance<VideoManager>.Instance.VideoRootUrl + _CurrentLevelDef.LevelEndVideoURL + ".mp4";
-            StaticInstance<AudioManager>.Instance.PlaySound(AudioType.Effect, _audioClip_LevelComplete);
-            StaticInstance<GameManager>.Instance.ChangeState(GameState.LevelCompleted);
+            _LevelCompletedVideo.url = VideoManager.Instance.VideoRootUrl + _CurrentLevelDef.LevelEndVideoURL + ".mp4";
+            AudioManager.Instance.PlaySound(AudioType.Effect, _audioClip_LevelComplete);
+            GameManager.Instance.ChangeState(GameState.LevelCompleted);
         }
         else
         {
@@ -301,11 +301,11 @@ public class LevelManager : Singleton<LevelManager>
             // plays, and with one left the final-plane call.
             if (GetRemainingAircraftCount() == 2)
             {
-                StaticInstance<AudioManager>.Instance.PlaySound(AudioType.ATC, _audioClip_2ToGo);
+                AudioManager.Instance.PlaySound(AudioType.ATC, _audioClip_2ToGo);
             }
             else if (GetRemainingAircraftCount() == 1)
             {
-                StaticInstance<AudioManager>.Instance.PlaySound(AudioType.ATC, _audioClip_FinalPlane);
+                AudioManager.Instance.PlaySound(AudioType.ATC, _audioClip_FinalPlane);
             }
         }
     }
@@ -313,7 +313,7 @@ public class LevelManager : Singleton<LevelManager>
     public void ResetLevel()
     {
         _ClearedForTakeoffBtn.SetActive(false);
-        StaticInstance<CameraControl>.Instance.canMoveCam = false;
+        CameraControl.Instance.canMoveCam = false;
         _AtcView.SetActive(false);
         _MinimapView.SetActive(false);
 
@@ -368,11 +368,6 @@ public class LevelManager : Singleton<LevelManager>
         CurrentScore += _CurrentLevelDef.PtsPerWaypoint;
         scoreUpdatedChannel.Invoke(CurrentScore);
         TempWaypointsHit++;
-
-        // This goal lookup is not used further; waypoint goal progress is applied on landing
-        // instead.
-        Goal goal = _CurrentLevelDef.Goals.Where(g => g.Type == Goal.GoalType.Waypoints).First();
-
     }
 
     /// <summary>
@@ -456,7 +451,7 @@ public class LevelManager : Singleton<LevelManager>
     /// <returns>True or False, whether there is a plane departing / landing.</returns>
     private bool IsAircraftLandingOrDeparting()
     {
-        bool isPlaneFlying = false;
+        bool isLandingOrDeparting = false;
 
         for (int j = 0; j < _Aircrafts.Count; j++)
         {
@@ -464,12 +459,12 @@ public class LevelManager : Singleton<LevelManager>
             // Only Departing and Landing block a new takeoff; Flying aircraft do not.
             if (acft.CurrentStatus == AircraftStatus.Departing || acft.CurrentStatus == AircraftStatus.Landing)
             {
-                isPlaneFlying = true;
+                isLandingOrDeparting = true;
                 break;
             }
         }
 
-        return isPlaneFlying;
+        return isLandingOrDeparting;
     }
 
     /// <summary>
@@ -543,7 +538,7 @@ public class LevelManager : Singleton<LevelManager>
         {
             // Panels come back only if the game actually returned to Playing, not when resuming
             // into another state.
-            if(StaticInstance<GameManager>.Instance.State == GameState.Playing)
+            if(GameManager.Instance.State == GameState.Playing)
             {
                 if (_CurrentLevel < 7)
                 {
@@ -582,30 +577,30 @@ public class LevelManager : Singleton<LevelManager>
 
         if (_CurrentLevel == 4)
         {
-            StaticInstance<CameraControl>.Instance.canMoveCam = true;
-            StaticInstance<RunwayObjectManager>.Instance.InitializeRunway(true);
+            CameraControl.Instance.canMoveCam = true;
+            RunwayObjectManager.Instance.InitializeRunway(true);
         }
         else if (_CurrentLevel == 5)
         {
-            StaticInstance<CameraControl>.Instance.canMoveCam = true;
+            CameraControl.Instance.canMoveCam = true;
             _ClearedForTakeoffBtn.SetActive(false);
-            StaticInstance<Level2bManager>.Instance.SetWind();
+            Level2bManager.Instance.SetWind();
 
         }
         else if (_CurrentLevel == 6)
         {
-            StaticInstance<Level2cManager>.Instance.SetWind();
-            StaticInstance<CameraControl>.Instance.canMoveCam = true;
+            Level2cManager.Instance.SetWind();
+            CameraControl.Instance.canMoveCam = true;
         }
         else if(_CurrentLevel==8)
         {
-            StaticInstance<Level2cManager>.Instance.SetWind();
-            StaticInstance<CameraControl>.Instance.canMoveCam = true;
+            Level2cManager.Instance.SetWind();
+            CameraControl.Instance.canMoveCam = true;
         }
         else if(_CurrentLevel ==9)
         {
-            StaticInstance<Level3aManager>.Instance.SetWind();
-            StaticInstance<CameraControl>.Instance.canMoveCam = true;
+            Level3aManager.Instance.SetWind();
+            CameraControl.Instance.canMoveCam = true;
         }
         // Level-specific setup for runway objects and wind must run before the aircraft is
         // released.
@@ -670,7 +665,7 @@ public class LevelManager : Singleton<LevelManager>
                 // the plane camera is taken from it.
                 if (_Aircrafts[i].activeInHierarchy && acftPlayer.CurrentStatus == AircraftStatus.WaitingToDepart)
                 {
-                    GameObject cameraobj = acftPlayer.gameObject.transform.Find("AircraftModel").transform.Find("PlaneCamera").gameObject;
+                    GameObject cameraobj = acftPlayer.transform.Find("AircraftModel").Find("PlaneCamera").gameObject;
                     cameraobj.SetActive(true);
                     SetMainCameraActive(0);
                     activeCamera = cameraobj.GetComponent<Camera>();
@@ -689,7 +684,7 @@ public class LevelManager : Singleton<LevelManager>
             for (int i = 0; i < _Aircrafts.Count; i++)
             {
                 AircraftPlayer acftPlayer = _Aircrafts[i].GetComponent<AircraftPlayer>();
-                GameObject cameraobj = acftPlayer.gameObject.transform.Find("AircraftModel").transform.Find("PlaneCamera").gameObject;
+                GameObject cameraobj = acftPlayer.transform.Find("AircraftModel").Find("PlaneCamera").gameObject;
                 if (cameraobj.activeSelf)
                 {
                     cameraobj.transform.Rotate(0, 0, 0);
@@ -715,7 +710,7 @@ public class LevelManager : Singleton<LevelManager>
     {
         // Every aircraft prefab needs a child AircraftModel holding PlaneCamera, or this lookup
         // throws.
-        plane.gameObject.transform.Find("AircraftModel").transform.Find("PlaneCamera").gameObject.SetActive(enabled);
+        plane.transform.Find("AircraftModel").Find("PlaneCamera").gameObject.SetActive(enabled);
     }
 
     //Sets taxi buttons visibility
@@ -815,7 +810,7 @@ public class LevelManager : Singleton<LevelManager>
 
         ResetQuizBoxes();
         _ClearedForTakeoffBtn.SetActive(false);
-        StaticInstance<CameraControl>.Instance.canMoveCam = false;
+        CameraControl.Instance.canMoveCam = false;
         // As after a landing, the view moves on to the next waiting aircraft.
         UpdateView();
         SetPlaneCamera(false, _Aircrafts.First(a => a.GetComponent<AircraftPlayer>().AircraftId == aircraftId));
@@ -844,11 +839,11 @@ public class LevelManager : Singleton<LevelManager>
 
     public void MissCheckpoint()
     {
-        StaticInstance<VideoManager>.Instance.PlayErrorVideo((int)VideoManager.VideoType.Misscheckpoint);
+        VideoManager.Instance.PlayErrorVideo((int)VideoManager.VideoType.Misscheckpoint);
     }
     public void InsidePattern()
     {
-        StaticInstance<VideoManager>.Instance.PlayErrorVideo((int)VideoManager.VideoType.Insidepattern);
+        VideoManager.Instance.PlayErrorVideo((int)VideoManager.VideoType.Insidepattern);
     }
 
     public (Vector3, ATCAudioAlerts) GetTargetWaypointForAircraft(int aircraftId)

@@ -15,7 +15,7 @@ public class MatchCanvas3a : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        if(StaticInstance<GameManager>.Instance != null && StaticInstance<GameManager>.Instance.State == GameState.Playing && !Activated)
+        if(GameManager.Instance != null && GameManager.Instance.State == GameState.Playing && !Activated)
         {
             helpPanel.SetActive(false);
             matchGame.SetActive(true);
@@ -23,7 +23,7 @@ public class MatchCanvas3a : MonoBehaviour
             helpButton.SetActive(true);
             Activated = true;
         }
-        else if (StaticInstance<GameManager>.Instance != null && StaticInstance<GameManager>.Instance.State != GameState.Playing)
+        else if (GameManager.Instance != null && GameManager.Instance.State != GameState.Playing)
         {
 
             helpPanel.SetActive(false);

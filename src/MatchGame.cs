@@ -213,7 +213,7 @@ public class MatchGame : MonoBehaviour
                                 //Record the target
                                 found = true;
 
-                                foundObj = results[i].gameObject.gameObject;
+                                foundObj = results[i].gameObject;
 
                                 //Set the movingLetter var 
                                 //This is our movingCharacters Alphabet.
@@ -232,7 +232,7 @@ public class MatchGame : MonoBehaviour
                 if (found)
                 {
                     //Play the character initial audio Sound (which also has a number that matches our Idx also)
-                    StaticInstance<AudioManager>.Instance.PlaySound(AudioType.Effect, Sounds[idx]);
+                    AudioManager.Instance.PlaySound(AudioType.Effect, Sounds[idx]);
                     //We were able to acquire the character that was hit by the raycast.  We can use it as the target of the Instantiated object to be dragged.
                     movingCharacter = Instantiate(Characters[idx], foundObj.transform.position,
                         foundObj.transform.localRotation, TempHolder.transform);
@@ -509,7 +509,7 @@ public class MatchGame : MonoBehaviour
 
             // Each finished word is worth 1000 plus the bonus NextPanel works out and shows for it.
             NextPanel();
-            StaticInstance<LevelManager>.Instance.UpdateScore(1000 + bonusPoints);
+            LevelManager.Instance.UpdateScore(1000 + bonusPoints);
 
         }
 
@@ -586,14 +586,14 @@ public class MatchGame : MonoBehaviour
                 // distinct letter goes to Spots[j].
                 for(int i = 0; i < 26; i++)
                 {
-                    if (Characters[i].gameObject.activeSelf && tempList.Contains(Characters[i].gameObject.GetComponent<MatchCharacter>().letter))
+                    if (Characters[i].activeSelf && tempList.Contains(Characters[i].GetComponent<MatchCharacter>().letter))
                     {
                         for (int j = 0; j < tempList.Count; j++)
                         {
-                            if (Characters[i].gameObject.GetComponent<MatchCharacter>().letter == tempList[j])
+                            if (Characters[i].GetComponent<MatchCharacter>().letter == tempList[j])
                             {
                                 //have to index a seperate list because I can't ref 1 of 26 from the things that were selected.
-                                Characters[i].gameObject.transform.localPosition = Spots[j].gameObject.transform.localPosition;
+                                Characters[i].transform.localPosition = Spots[j].transform.localPosition;
                             }
                         }
                     }
@@ -632,10 +632,10 @@ public class MatchGame : MonoBehaviour
                 {
                     // n counts down through the shuffled spots. The n > -1 check stops spots from
                     // running out if more active icons match than there are distinct letters.
-                    if (Characters[i].gameObject.activeSelf && tempList.Contains(Characters[i].gameObject.GetComponent<MatchCharacter>().letter) && n > -1)
+                    if (Characters[i].activeSelf && tempList.Contains(Characters[i].GetComponent<MatchCharacter>().letter) && n > -1)
                     {
                         //have to index a seperate list because I can't ref 1 of 26 from the things that were selected.
-                        Characters[i].gameObject.transform.localPosition = Spots[skipIndex[n]].gameObject.transform.localPosition;
+                        Characters[i].transform.localPosition = Spots[skipIndex[n]].gameObject.transform.localPosition;
                         n--;
                     }
                 }
@@ -646,7 +646,7 @@ public class MatchGame : MonoBehaviour
                 //put every character back in alphabetical order.
                 for(int i = 0; i < 26; i++)
                 {
-                    Characters[i].gameObject.transform.localPosition = Spots[i].gameObject.transform.localPosition;
+                    Characters[i].transform.localPosition = Spots[i].transform.localPosition;
                 }
             }
         }
@@ -671,7 +671,7 @@ public class MatchGame : MonoBehaviour
             }
             for(int i = 0; i < intList.Count; i++)
             {
-                Characters[intList[i]].gameObject.transform.localPosition = Spots[i].gameObject.transform.localPosition;
+                Characters[intList[i]].gameObject.transform.localPosition = Spots[i].transform.localPosition;
             }
         }
         // The clock starts from the third word, matching the message shown after the second word.
@@ -715,10 +715,10 @@ public class MatchGame : MonoBehaviour
         // word from the pool.
         if (Answered == 6)
         {
-            StaticInstance<LevelManager>.Instance.LevelPassed = true;
-            StaticInstance<LevelManager>.Instance._LevelCompletedVideo.url = StaticInstance<VideoManager>.Instance.VideoRootUrl + StaticInstance<LevelManager>.Instance._CurrentLevelDef.LevelEndVideoURL + ".mp4";
-            StaticInstance<AudioManager>.Instance.PlaySound(AudioType.Effect, StaticInstance<LevelManager>.Instance._audioClip_LevelComplete);
-            StaticInstance<GameManager>.Instance.ChangeState(GameState.LevelCompleted);
+            LevelManager.Instance.LevelPassed = true;
+            LevelManager.Instance._LevelCompletedVideo.url = VideoManager.Instance.VideoRootUrl + LevelManager.Instance._CurrentLevelDef.LevelEndVideoURL + ".mp4";
+            AudioManager.Instance.PlaySound(AudioType.Effect, LevelManager.Instance._audioClip_LevelComplete);
+            GameManager.Instance.ChangeState(GameState.LevelCompleted);
         }
 
         // From the third word on, the stats panel is shown and the misses and clock start again at

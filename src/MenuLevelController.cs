@@ -49,7 +49,7 @@ public class MenuLevelController : MonoBehaviour
     /// </summary>
     public void SaveDataUpdated(int parameter)
     {
-        loadedSave = StaticInstance<SaveManager>.Instance.saveFile;
+        loadedSave = SaveManager.Instance.saveFile;
         if(loadedSave != null)
         {
             UpdateLevels(levelSelected);

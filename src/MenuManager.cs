@@ -36,26 +36,26 @@ public class MenuManager : Singleton<MenuManager>
 
     public void PlayBtnClick()
     {
-        if (StaticInstance<LevelManager>.Instance._CurrentLevel == 1)
+        if (LevelManager.Instance._CurrentLevel == 1)
         {
-            StaticInstance<GameManager>.Instance.NewGame = true;
+            GameManager.Instance.NewGame = true;
         }
 
-        LevelClick(StaticInstance<LevelManager>.Instance._CurrentLevel);
+        LevelClick(LevelManager.Instance._CurrentLevel);
     }
 
     public void LevelClick(int level = -1)
     {
         // With no level, or past the last scene, play restarts from level 1 at the menu.
-        if (level == -1 || !StaticInstance<LevelManager>.Instance.IsNextLevelAvailable())
+        if (level == -1 || !LevelManager.Instance.IsNextLevelAvailable())
         {
-            StaticInstance<LevelManager>.Instance._CurrentLevel = 1;
-            StaticInstance<GameManager>.Instance.ChangeState(GameState.Menu);
+            LevelManager.Instance._CurrentLevel = 1;
+            GameManager.Instance.ChangeState(GameState.Menu);
             return;
         }
 
-        StaticInstance<LevelManager>.Instance._CurrentLevel = level;
-        StaticInstance<GameManager>.Instance.ChangeState(GameState.Load);
+        LevelManager.Instance._CurrentLevel = level;
+        GameManager.Instance.ChangeState(GameState.Load);
     }
 
     //This is called after the new levels are loaded.
@@ -66,18 +66,18 @@ public class MenuManager : Singleton<MenuManager>
 
     public void BtnMenuClick()
     {
-        StaticInstance<GameManager>.Instance.ChangeState(GameState.Menu);
+        GameManager.Instance.ChangeState(GameState.Menu);
         // State changes to Menu first, then level objects are reset while the scene is still
         // loaded.
-        StaticInstance<LevelManager>.Instance.ResetLevel();
+        LevelManager.Instance.ResetLevel();
 
         // Only levels up to 8 are unloaded here, and only if that scene is still loaded, so a
         // repeat click does not unload twice.
-        if (StaticInstance<LevelManager>.Instance._CurrentLevel <= 8)
+        if (LevelManager.Instance._CurrentLevel <= 8)
         {
-            if (SceneManager.GetSceneByBuildIndex(StaticInstance<LevelManager>.Instance._CurrentLevel).isLoaded)
+            if (SceneManager.GetSceneByBuildIndex(LevelManager.Instance._CurrentLevel).isLoaded)
             {
-                SceneManager.UnloadSceneAsync(StaticInstance<LevelManager>.Instance._CurrentLevel);
+                SceneManager.UnloadSceneAsync(LevelManager.Instance._CurrentLevel);
             }
             
         }
@@ -86,7 +86,7 @@ public class MenuManager : Singleton<MenuManager>
 
     public void BtnPauseClick()
     {
-        StaticInstance<GameManager>.Instance.ChangeState(GameState.Paused);
+        GameManager.Instance.ChangeState(GameState.Paused);
     }
     
 }

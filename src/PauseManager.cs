@@ -19,18 +19,18 @@ public class PauseManager : MonoBehaviour
         pauseScreen.SetActive(true);
         settingsScreen.SetActive(false);
 
-        sldMasterVol.value = StaticInstance<AudioManager>.Instance.masterVol;
-        sldMusicVol.value = StaticInstance<AudioManager>.Instance.musicVol;
-        sldPlaneVol.value = StaticInstance<AudioManager>.Instance.planeVol;
-        sldEffectsVol.value = StaticInstance<AudioManager>.Instance.effectsVol;
-        sldATCVol.value = StaticInstance<AudioManager>.Instance.atcVol;
-        sldVideoVol.value = StaticInstance<AudioManager>.Instance.videoVol;
+        sldMasterVol.value = AudioManager.Instance.masterVol;
+        sldMusicVol.value = AudioManager.Instance.musicVol;
+        sldPlaneVol.value = AudioManager.Instance.planeVol;
+        sldEffectsVol.value = AudioManager.Instance.effectsVol;
+        sldATCVol.value = AudioManager.Instance.atcVol;
+        sldVideoVol.value = AudioManager.Instance.videoVol;
 
-        sldSens.value = StaticInstance<LevelManager>.Instance.acftSens;
+        sldSens.value = LevelManager.Instance.acftSens;
         
         // The testing toggle is hidden in release builds.
-        chkTesting.gameObject.SetActive((StaticInstance<Debugging>.Instance.buildType != BuildType.Release));
-        chkTesting.isOn = StaticInstance<Debugging>.Instance.DebuggingOn;
+        chkTesting.gameObject.SetActive(Debugging.Instance.buildType != BuildType.Release);
+        chkTesting.isOn = Debugging.Instance.DebuggingOn;
 
     }
 
@@ -41,7 +41,7 @@ public class PauseManager : MonoBehaviour
         {
             sldSens.value = 0.1f;
         }
-        StaticInstance<LevelManager>.Instance.acftSens = sldSens.value;
+        LevelManager.Instance.acftSens = sldSens.value;
 
         pauseScreen.SetActive(true);
         settingsScreen.SetActive(false);
@@ -53,30 +53,30 @@ public class PauseManager : MonoBehaviour
     public void sliderMove()
     {
 
-        StaticInstance<AudioManager>.Instance.masterVol = sldMasterVol.value;
-        StaticInstance<AudioManager>.Instance.musicVol = sldMusicVol.value;
-        StaticInstance<AudioManager>.Instance.planeVol = sldPlaneVol.value;
-        StaticInstance<AudioManager>.Instance.effectsVol = sldEffectsVol.value;
-        StaticInstance<AudioManager>.Instance.atcVol = sldATCVol.value;
-        StaticInstance<AudioManager>.Instance.videoVol = sldVideoVol.value;
-        StaticInstance<AudioManager>.Instance.SetSoundLevel();
+        AudioManager.Instance.masterVol = sldMasterVol.value;
+        AudioManager.Instance.musicVol = sldMusicVol.value;
+        AudioManager.Instance.planeVol = sldPlaneVol.value;
+        AudioManager.Instance.effectsVol = sldEffectsVol.value;
+        AudioManager.Instance.atcVol = sldATCVol.value;
+        AudioManager.Instance.videoVol = sldVideoVol.value;
+        AudioManager.Instance.SetSoundLevel();
     }
 
     public void btnResumeClick()
     {
-        StaticInstance<GameManager>.Instance.ChangeState(GameState.Playing);
+        GameManager.Instance.ChangeState(GameState.Playing);
     }
 
     public void btnHowToPlayClick()
     {
-        StaticInstance<GameManager>.Instance.ChangeState(GameState.Freeze);
-        StaticInstance<VideoManager>.Instance.LoadFullscreenVideo(3);
+        GameManager.Instance.ChangeState(GameState.Freeze);
+        VideoManager.Instance.LoadFullscreenVideo(3);
     }
 
     public void btnIntroClick()
     {
-        StaticInstance<GameManager>.Instance.ChangeState(GameState.Freeze);
-        StaticInstance<VideoManager>.Instance.LoadFullscreenVideo(2);
+        GameManager.Instance.ChangeState(GameState.Freeze);
+        VideoManager.Instance.LoadFullscreenVideo(2);
     }
 
     public void btnSettingsClick()

@@ -38,7 +38,7 @@ public class QuizMenu : MonoBehaviour
     public void HitQuizBox(int iHitIndex)
     {
         InitQuiz();
-        StaticInstance<GameManager>.Instance.ChangeState(GameState.Freeze);
+        GameManager.Instance.ChangeState(GameState.Freeze);
         objMenu.SetActive(true);
         iAnswerIndex = iHitIndex;
     }
@@ -55,14 +55,14 @@ public class QuizMenu : MonoBehaviour
         {
             //match found
             objMenu.SetActive(false);
-            StaticInstance<AudioManager>.Instance.PlaySound(AudioType.Effect, correctSound);
-            Instantiate(PointsCorrect, StaticInstance<LevelManager>.Instance.PointsCanvas.transform);
+            AudioManager.Instance.PlaySound(AudioType.Effect, correctSound);
+            Instantiate(PointsCorrect, LevelManager.Instance.PointsCanvas.transform);
             // Passes how many tries it took, starting at 1 and reset after each correct answer.
-            StaticInstance<LevelManager>.Instance.QuizMatchFound(guesses);
-            StaticInstance<GameManager>.Instance.ChangeState(GameState.Playing);
+            LevelManager.Instance.QuizMatchFound(guesses);
+            GameManager.Instance.ChangeState(GameState.Playing);
 
             // In level 5 the chosen answer also sets the active runway.
-            if (StaticInstance<LevelManager>.Instance._CurrentLevel == 5) SetRunway();
+            if (LevelManager.Instance._CurrentLevel == 5) SetRunway();
 
             answeredQuiz.Invoke(1);
             guesses = 1;
@@ -70,7 +70,7 @@ public class QuizMenu : MonoBehaviour
         else
         {
             //match not found
-            Instantiate(PointsIncorrect, StaticInstance<LevelManager>.Instance.PointsCanvas.transform);
+            Instantiate(PointsIncorrect, LevelManager.Instance.PointsCanvas.transform);
             guesses++;
         }
     }
@@ -81,16 +81,16 @@ public class QuizMenu : MonoBehaviour
         {
             // Choice order matches InitQuiz: 0 is runway 09, 1 is 18, 2 is 27, 3 is 36.
             case 0:
-                StaticInstance<RunwayObjectManager>.Instance.SetRunway(9, true, true);
+                RunwayObjectManager.Instance.SetRunway(9, true, true);
                 break;
             case 1:
-                StaticInstance<RunwayObjectManager>.Instance.SetRunway(18, true, true);
+                RunwayObjectManager.Instance.SetRunway(18, true, true);
                 break;
             case 2:
-                StaticInstance<RunwayObjectManager>.Instance.SetRunway(27, true, true);
+                RunwayObjectManager.Instance.SetRunway(27, true, true);
                 break;
             case 3:
-                StaticInstance<RunwayObjectManager>.Instance.SetRunway(36, true, true);
+                RunwayObjectManager.Instance.SetRunway(36, true, true);
                 break;
             default:
                 break;
@@ -100,7 +100,7 @@ public class QuizMenu : MonoBehaviour
     private void InitQuiz()
     {
         // Only levels 2 and 5 set up choices; other levels keep whatever text was shown before.
-        if (StaticInstance<LevelManager>.Instance._CurrentLevel == 2)
+        if (LevelManager.Instance._CurrentLevel == 2)
         {
             // leg entries
             txtHeader.text = "Leg Type:";
@@ -114,7 +114,7 @@ public class QuizMenu : MonoBehaviour
 
             imgQuizHolder.sprite = spr5Choice;
         }
-        else if (StaticInstance<LevelManager>.Instance._CurrentLevel == 5)
+        else if (LevelManager.Instance._CurrentLevel == 5)
         {
             // runway
             txtHeader.text = "Runway:";

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 public class SaveManager : Singleton<SaveManager>
 {
@@ -16,7 +15,7 @@ public class SaveManager : Singleton<SaveManager>
     private void Start()
     {
         filePath = Application.persistentDataPath + "/SaveData.txt";
-        debug = StaticInstance<Debugging>.Instance.buildType != BuildType.Build;
+        debug = Debugging.Instance.buildType != BuildType.Build;
         print("DEBUG: " + debug);
         // Existence of the save file alone decides between loading it and building a fresh record.
         bInit = File.Exists(filePath);
@@ -25,7 +24,7 @@ public class SaveManager : Singleton<SaveManager>
             LoadData();
             if (debug)
             {
-                StaticInstance<Debugging>.Instance.ClearAll();
+                Debugging.Instance.ClearAll();
             }
         }
         else
@@ -33,7 +32,7 @@ public class SaveManager : Singleton<SaveManager>
             InitData();
             if (debug)
             {
-                StaticInstance<Debugging>.Instance.ClearAll();
+                Debugging.Instance.ClearAll();
             }
             else
             {
@@ -51,7 +50,7 @@ public class SaveManager : Singleton<SaveManager>
     {
         if (debug)
         {
-            StaticInstance<Debugging>.Instance.ClearAll();
+            Debugging.Instance.ClearAll();
             return;
         }
         saveFile = new SaveFile();

@@ -11,7 +11,7 @@ public class UISpriteAnimation : MonoBehaviour
     public Sprite[] m_SpriteArray;
     public float m_Speed = 0.02f;
     int m_IndexSprite = 0;
-    Coroutine m_CorotineAnim;
+    Coroutine m_CoroutineAnim;
     bool IsDone;
 
     public void Awake()
@@ -54,7 +54,7 @@ public class UISpriteAnimation : MonoBehaviour
             m_IndexSprite++;
             if (!IsDone)
             {
-                m_CorotineAnim = StartCoroutine(Func_PlayAnimUI());
+                m_CoroutineAnim = StartCoroutine(Func_PlayAnimUI());
             }
         }
     }

@@ -49,13 +49,6 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)Engine.FindObjects(typeof(T)).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            var found = Engine.FindObjects(type).ToArray();
-            var array = (Object[])Array.CreateInstance(type, found.Length);
-            found.CopyTo(array, 0);
-            return array;
-        }
     }
 
     public class ScriptableObject : Object
