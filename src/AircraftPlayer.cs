@@ -137,14 +137,13 @@ public class AircraftPlayer : MonoBehaviour
 
     void Awake()
     {
-        if (StaticInstance<LevelManager>.Instance._CurrentLevel == 7)
+        if (LevelManager.Instance._CurrentLevel == 7)
             return;
 
         if (!transform.name.Contains("_Demo"))
         {
             trail_player = Instantiate(Resources.Load("TrailPlayer")) as GameObject;
-            SplineTrailRenderer trailRef = trail_player.GetComponent<SplineTrailRenderer>();
-            trailReference = trailRef;
+            trailReference = trail_player.GetComponent<SplineTrailRenderer>();
             MeshRenderer rend = trail_player.GetComponent<MeshRenderer>();
             List<Material> mats = new List<Material>();
             mats.Add(trailMaterial);
@@ -186,7 +185,7 @@ public class AircraftPlayer : MonoBehaviour
         // Radar labels exist only from level 4 on, and never on level 7.
         if (LevelManager.Instance._CurrentLevel >= 4 && LevelManager.Instance._CurrentLevel != 7)
         {
-            radar = (GameObject)Instantiate(RadarLabel, new Vector3(transform.position.x + 65, 0, transform.position.z + -20), new Quaternion(0f, 0f, 0f, 0f));
+            radar = Instantiate(RadarLabel, new Vector3(transform.position.x + 65, 0, transform.position.z - 20), new Quaternion(0f, 0f, 0f, 0f));
             radar.GetComponent<ATCRadar>().CreateLabel(gameObject, true,"Trainer",true,-1);
         }
 
@@ -651,8 +650,8 @@ public class AircraftPlayer : MonoBehaviour
 
     float calculateHeadingBetween(Vector3 from, Vector3 to)
     {
-        Vector3 to2 = to - from;
-        float angle = Vector3.SignedAngle(to2.normalized, new Vector3(0f, 0f, 1f), Vector3.down);
+        Vector3 direction = to - from;
+        float angle = Vector3.SignedAngle(direction.normalized, new Vector3(0f, 0f, 1f), Vector3.down);
 
         Quaternion rotation = Quaternion.Euler(0, angle, 0);
         return rotation.eulerAngles.y;
@@ -668,8 +667,7 @@ public class AircraftPlayer : MonoBehaviour
     {
         // For input outside 0..360 the sum can still go negative and the result can then fall
         // below -180, so both arguments are expected to be Unity euler angles.
-        double angularDifference = (hdgFinal - hdgStart + 540) % 360 - 180;
-        return angularDifference;
+        return (hdgFinal - hdgStart + 540) % 360 - 180;
     }
 
     public double CalculateDistanceFromCenter()
@@ -701,16 +699,16 @@ public class AircraftPlayer : MonoBehaviour
 
         if (collider.gameObject.CompareTag("Checkpoint"))
         {
-            Waypoint_Ring WP = collider.gameObject.GetComponent<Waypoint_Ring>();
+            Waypoint_Ring ring = collider.gameObject.GetComponent<Waypoint_Ring>();
 
             // A checkpoint counts only if it is the next one in order, is hit within its heading
             // window, has not already been hit by this aircraft, and is valid. A negative
             // minHeading marks a checkpoint with no heading rule, which is just recorded.
-            if (WP.minHeading >= 0 && Utility.IsWithinCatchAngle(currentHeading, WP.minHeading, WP.maxHeading) && nextCheckpointId == WP.id && !WP.ActivatedByAircraftIds.Contains(AircraftId) && WP.valid)
+            if (ring.minHeading >= 0 && Utility.IsWithinCatchAngle(currentHeading, ring.minHeading, ring.maxHeading) && nextCheckpointId == ring.id && !ring.ActivatedByAircraftIds.Contains(AircraftId) && ring.valid)
             {
                 // On level 8, hitting an in-order checkpoint of a runway other than the target
                 // resets the aircraft.
-                if (LevelManager.Instance._CurrentLevel == 8 && WP.runway != targetRunway)
+                if (LevelManager.Instance._CurrentLevel == 8 && ring.runway != targetRunway)
                 {
                     ResetPlane(ErrorVideoPlayer.VideoType.OffCourse); //Scenario 8
                     return;
@@ -718,7 +716,7 @@ public class AircraftPlayer : MonoBehaviour
                 else
                 {
                     nextCheckpointId++;
-                    WP.ValidHit(AircraftId);
+                    ring.ValidHit(AircraftId);
                     if (blnAircraftSelected && RunwayObjectManager.Instance != null)
                     {
                         // nextCheckpointId has just been incremented, so the id of the checkpoint
@@ -728,7 +726,7 @@ public class AircraftPlayer : MonoBehaviour
 
                     // Descend applies only while Flying and land only while Descending, so the
                     // checkpoints have to come in that order to change status.
-                    if (WP.chkptDescend)
+                    if (ring.chkptDescend)
                     {
                         if (CurrentStatus == AircraftStatus.Flying)
                         {
@@ -736,7 +734,7 @@ public class AircraftPlayer : MonoBehaviour
                             modelXRotation = 10;
                         }
                     }
-                    else if (WP.chkptLand)
+                    else if (ring.chkptLand)
                     {
                         if (CurrentStatus == AircraftStatus.Descending)
                         {
@@ -747,9 +745,9 @@ public class AircraftPlayer : MonoBehaviour
                     }
                 }
             }
-            else if (WP.minHeading < 0 && !WP.ActivatedByAircraftIds.Contains(AircraftId))
+            else if (ring.minHeading < 0 && !ring.ActivatedByAircraftIds.Contains(AircraftId))
             {
-                WP.ValidHit(AircraftId);
+                ring.ValidHit(AircraftId);
             }
         }
 
@@ -1075,8 +1073,7 @@ public class AircraftPlayer : MonoBehaviour
         }
 
         // Calculate the scaled value
-        float scaledValue = (number - minInput) / (maxInput - minInput) * (maxOutput - minOutput) + minOutput;
-        return scaledValue;
+        return (number - minInput) / (maxInput - minInput) * (maxOutput - minOutput) + minOutput;
     }
 
     /// <summary>

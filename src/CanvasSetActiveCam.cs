@@ -26,10 +26,10 @@ public class CanvasSetActiveCam : MonoBehaviour
 
     public void ActiveCamUpdated() {
         // With no instance this does nothing, and activeCam stays as it was.
-        if(StaticInstance<LevelManager>.Instance != null)
+        if(LevelManager.Instance != null)
         {
-            activeCam = StaticInstance<LevelManager>.Instance.activeCamera;
-            var rect = StaticInstance<LevelManager>.Instance.activeCamera.rect;
+            activeCam = LevelManager.Instance.activeCamera;
+            var rect = LevelManager.Instance.activeCamera.rect;
             me.anchorMin = new Vector2(rect.x, rect.y);
             me.anchorMax = new Vector2(rect.x + rect.width, rect.y + rect.height);
             me.offsetMin = Vector2.zero;

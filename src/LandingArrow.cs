@@ -19,10 +19,10 @@ public class LandingArrow : MonoBehaviour
         {
             foreach (GameObject arrow in arrTrackArrows)
             {
-                arrow.gameObject.SetActive(false);
+                arrow.SetActive(false);
                 // All arrows start unlit. Renderer.material gives each arrow its own material
                 // instance.
-                arrow.gameObject.transform.GetChild(0).GetComponent<Renderer>().material.DisableKeyword("_EMISSION");
+                arrow.transform.GetChild(0).GetComponent<Renderer>().material.DisableKeyword("_EMISSION");
             }
         }
         active = false;
@@ -38,14 +38,14 @@ public class LandingArrow : MonoBehaviour
         {
             foreach (GameObject arrow in arrTrackArrows)
             {
-                arrow.gameObject.SetActive(false);
+                arrow.SetActive(false);
             }
             CancelInvoke("HighlightArrows");
         }
         else{
             foreach (GameObject arrow in arrTrackArrows)
             {
-                arrow.gameObject.SetActive(true);
+                arrow.SetActive(true);
             }
             // A running chase is stopped first, so repeated calls never stack a second one.
             CancelInvoke("HighlightArrows");
@@ -65,7 +65,7 @@ public class LandingArrow : MonoBehaviour
             {
                 foreach (GameObject arrow in arrTrackArrows)
                 {
-                    arrow.gameObject.SetActive(false);
+                    arrow.SetActive(false);
                 }
                 CancelInvoke("HighlightArrows");
                 active = false;
@@ -74,7 +74,7 @@ public class LandingArrow : MonoBehaviour
             {
                 foreach (GameObject arrow in arrTrackArrows)
                 {
-                    arrow.gameObject.SetActive(true);
+                    arrow.SetActive(true);
                 }
                 InvokeRepeating("HighlightArrows", 0.5f, 0.5f);
                 active = true;
@@ -89,21 +89,21 @@ public class LandingArrow : MonoBehaviour
     private void HighlightArrows()
     {
         //light up next arrow
-        arrTrackArrows[idxArrow].gameObject.transform.GetChild(0).GetComponent<Renderer>().material.SetColor("_BaseColor", new Color(0.506f, 0.7f, 1));
-        arrTrackArrows[idxArrow].gameObject.transform.GetChild(0).GetComponent<Renderer>().material.EnableKeyword("_EMISSION");
+        arrTrackArrows[idxArrow].transform.GetChild(0).GetComponent<Renderer>().material.SetColor("_BaseColor", new Color(0.506f, 0.7f, 1));
+        arrTrackArrows[idxArrow].transform.GetChild(0).GetComponent<Renderer>().material.EnableKeyword("_EMISSION");
 
         //deactivate previous arrow
         if (idxArrow > 0)
         {
-            arrTrackArrows[idxArrow - 1].gameObject.transform.GetChild(0).GetComponent<Renderer>().material.SetColor("_BaseColor", new Color(0, 0.4f, 1));
-            arrTrackArrows[idxArrow - 1].gameObject.transform.GetChild(0).GetComponent<Renderer>().material.DisableKeyword("_EMISSION");
+            arrTrackArrows[idxArrow - 1].transform.GetChild(0).GetComponent<Renderer>().material.SetColor("_BaseColor", new Color(0, 0.4f, 1));
+            arrTrackArrows[idxArrow - 1].transform.GetChild(0).GetComponent<Renderer>().material.DisableKeyword("_EMISSION");
         }
         else
         {
             // At index 0 the previous arrow is the last one, so with 4 arrows the lit arrow goes
             // 0, 1, 2, 3, 0.
-            arrTrackArrows[arrTrackArrows.Length - 1].gameObject.transform.GetChild(0).GetComponent<Renderer>().material.SetColor("_BaseColor", new Color(0, 0.4f, 1));
-            arrTrackArrows[arrTrackArrows.Length - 1].gameObject.transform.GetChild(0).GetComponent<Renderer>().material.DisableKeyword("_EMISSION");
+            arrTrackArrows[arrTrackArrows.Length - 1].transform.GetChild(0).GetComponent<Renderer>().material.SetColor("_BaseColor", new Color(0, 0.4f, 1));
+            arrTrackArrows[arrTrackArrows.Length - 1].transform.GetChild(0).GetComponent<Renderer>().material.DisableKeyword("_EMISSION");
         }
 
         idxArrow++;

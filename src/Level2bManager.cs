@@ -37,7 +37,7 @@ public class Level2bManager : Singleton<Level2bManager>
 
         // Only one of the four ids can equal CurrRunway, so each reroll has a 3 in 4 chance of
         // ending the loop.
-        while (StaticInstance<RunwayObjectManager>.Instance.CurrRunway == idRunway)
+        while (RunwayObjectManager.Instance.CurrRunway == idRunway)
         {
             idx = rnd.Next(0, 4);
             idRunway = runwayIds[idx];

@@ -51,13 +51,13 @@ public class Level2cManager : Singleton<Level2cManager>
         windDirParent.SetActive(true);
         // Level 8 hides the runway buttons and activates the rolled runway automatically. Other
         // levels let the player choose.
-        if (StaticInstance<LevelManager>.Instance._CurrentLevel != 8)
+        if (LevelManager.Instance._CurrentLevel != 8)
             RunwayButtons.SetActive(true);
         else
             RunwayButtons.SetActive(false);
         // Only 9, 18, 27 and 36 update the visuals. Any other value leaves the previous wind on
         // screen.
-        correctRunway = StaticInstance<RunwayObjectManager>.Instance.RollRunway();
+        correctRunway = RunwayObjectManager.Instance.RollRunway();
 
         if (correctRunway == 9)
         {
@@ -70,7 +70,7 @@ public class Level2cManager : Singleton<Level2cManager>
             windLines.SetActive(true);
             windDirText.text = "90°";
             // In level 8 the rolled runway is activated directly, so it always counts as correct.
-            if (StaticInstance<LevelManager>.Instance._CurrentLevel == 8)
+            if (LevelManager.Instance._CurrentLevel == 8)
                 Runway9Activate();
         }
         else if (correctRunway == 18)
@@ -83,7 +83,7 @@ public class Level2cManager : Singleton<Level2cManager>
             windLines.transform.rotation = Quaternion.Euler(0, 0, 0);
             windLines.SetActive(true);
             windDirText.text = "180°";
-            if (StaticInstance<LevelManager>.Instance._CurrentLevel == 8)
+            if (LevelManager.Instance._CurrentLevel == 8)
                 Runway18Activate();
         }
         else if (correctRunway == 27)
@@ -96,7 +96,7 @@ public class Level2cManager : Singleton<Level2cManager>
             windLines.transform.rotation = Quaternion.Euler(0, 90, 0);
             windLines.SetActive(true);
             windDirText.text = "270°";
-            if (StaticInstance<LevelManager>.Instance._CurrentLevel == 8)
+            if (LevelManager.Instance._CurrentLevel == 8)
                 Runway27Activate();
         }
         else if (correctRunway == 36)
@@ -109,7 +109,7 @@ public class Level2cManager : Singleton<Level2cManager>
             windLines.transform.rotation = Quaternion.Euler(0, 180, 0);
             windLines.SetActive(true);
             windDirText.text = "360°";
-            if (StaticInstance<LevelManager>.Instance._CurrentLevel == 8)
+            if (LevelManager.Instance._CurrentLevel == 8)
                 Runway36Activate();
         }
 
@@ -174,14 +174,14 @@ public class Level2cManager : Singleton<Level2cManager>
         activatedRunway = runwayPicked;
         if (activatedRunway == correctRunway){
 
-            StaticInstance<RunwayObjectManager>.Instance.SetRunway(activatedRunway, true, true);
+            RunwayObjectManager.Instance.SetRunway(activatedRunway, true, true);
             runwayActivated.Invoke(activatedRunway);
             RunwayButtons.SetActive(false);
 
-            for (int i=0; i<StaticInstance<LevelManager>.Instance.flyingAircraft.Count;i++)
+            for (int i=0; i<LevelManager.Instance.flyingAircraft.Count;i++)
             {
                 // Every entry in flyingAircraft must carry an AircraftPlayer.
-                AircraftPlayer aircraft = StaticInstance<LevelManager>.Instance.flyingAircraft[i].GetComponent<AircraftPlayer>();
+                AircraftPlayer aircraft = LevelManager.Instance.flyingAircraft[i].GetComponent<AircraftPlayer>();
                 aircraft.OnRunwayActivated(activatedRunway);
                 aircraft.ActivateMyWaypoints();
             }

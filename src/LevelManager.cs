@@ -801,7 +801,7 @@ public class LevelManager : Singleton<LevelManager>
         {
             // Each waypoint the aircraft had passed gives back its points, so leaving course
             // undoes waypoint scoring.
-            if (waypoint.RemoveAicraftIdFromList(aircraftId))
+            if (waypoint.RemoveAircraftIdFromList(aircraftId))
             {
                 CurrentScore -= _CurrentLevelDef.PtsPerWaypoint;
                 scoreUpdatedChannel.Invoke(CurrentScore);

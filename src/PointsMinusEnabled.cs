@@ -7,6 +7,6 @@ public class PointsMinusEnabled : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        StaticInstance<LevelManager>.Instance.UpdateScore(-500);
+        LevelManager.Instance.UpdateScore(-500);
     }
 }

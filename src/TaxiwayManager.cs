@@ -232,12 +232,12 @@ public class TaxiwayManager : MonoBehaviour
     {
         aStarNode start = new aStarNode()
         {
-            ptName = curr.gameObject.name,
-            pos = curr.gameObject.transform.position,
+            ptName = curr.name,
+            pos = curr.transform.position,
             me = curr, neighbors = curr.neighbors, parent = null
         };
         aStarNode end = new aStarNode()
-            { ptName = tgt.gameObject.name, pos = tgt.gameObject.transform.position, me = tgt, neighbors = tgt.neighbors };
+            { ptName = tgt.name, pos = tgt.transform.position, me = tgt, neighbors = tgt.neighbors };
         List<aStarNode> openSet = new List<aStarNode> { start };
         HashSet<aStarNode> closedSet = new HashSet<aStarNode>();
         start.gCost = 0;
@@ -262,7 +262,7 @@ public class TaxiwayManager : MonoBehaviour
                 bool alreadyVisited = false;
                 foreach (var n in closedSet)
                 {
-                    if (n.ptName == neighbor.gameObject.name)
+                    if (n.ptName == neighbor.name)
                     {
                         alreadyVisited = true;
                         break;
@@ -275,7 +275,7 @@ public class TaxiwayManager : MonoBehaviour
 
                 var neighborNode = new aStarNode()
                 {
-                    ptName = neighbor.gameObject.name, pos = neighbor.gameObject.transform.position, me = neighbor,
+                    ptName = neighbor.name, pos = neighbor.transform.position, me = neighbor,
                     neighbors = neighbor.neighbors
                 };
                 float tentativeG = curNode.gCost + Vector3.Distance(curNode.pos, neighborNode.pos);

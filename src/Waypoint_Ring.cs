@@ -85,7 +85,7 @@ public class Waypoint_Ring : MonoBehaviour
 
        AudioManager.Instance.PlaySound(AudioType.Effect, passSound);
 
-       var PointsInst = Instantiate(Points, pointsCanvas.transform);
+       Instantiate(Points, pointsCanvas.transform);
 
         Checkpoint_Passed();
         aircraftHitWaypointChannel.Invoke(gameObject);
@@ -134,7 +134,7 @@ public class Waypoint_Ring : MonoBehaviour
     }
 
     //used to check it remove the aircraft id and determine if we should remove the waypoint from the aircraft checklist of waypoints
-    public bool RemoveAicraftIdFromList(int aircraftId)
+    public bool RemoveAircraftIdFromList(int aircraftId)
     {
         if (ActivatedByAircraftIds.Contains(aircraftId))
         {
